@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+
+namespace Melbenia.App.CustomRenderers
+{
+    public class BorderlessLabel : Label
+    {
+
+          
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Melbenia.App.CustomRenderers
+{
+    public class BorderlessPickerDatosPersonales : Picker
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using Xamarin.Forms;
+
+namespace Melbenia.App.CustomRenderers
+{
+    public class ExtendedTabbedPage : TabbedPage { }
+}

@@ -1,0 +1,6 @@
+namespace Melbenia.App.CustomRenderers
+{
+    public class LowercaseLabel : Xamarin.Forms.Label
+    {
+    }
+}

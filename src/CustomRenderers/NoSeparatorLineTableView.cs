@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Melbenia.App.CustomRenderers
+{
+    public class NoSeparatorLineTableView : TableView
+    {
+        public NoSeparatorLineTableView():base()
+        {
+        }
+    }
+}

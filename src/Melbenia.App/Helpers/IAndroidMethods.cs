@@ -1,0 +1,7 @@
+namespace Melbenia.App.Helpers
+{
+    public interface IAndroidMethods
+    {
+        void CloseApp();
+    }
+}

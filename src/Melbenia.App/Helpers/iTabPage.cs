@@ -1,0 +1,8 @@
+namespace Melbenia.App.Helpers
+{
+    public interface ITabPage
+    {
+        string TabIcon { get; }
+        string SelectedTabIcon { get; }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Melbenia.App.Validation
+{
+	/// <summary>
+	/// Clase para la validación de un campo insertado que no esté vacio
+	/// </summary>
+	public class IsNotNullOrEmptyRule<T> : IValidationRule<T>
+	{
+		public string ValidationMessage { get; set; }
+
+		public bool Check(T value)
+		{
+			if (value == null)
+			{
+				return false;
+			}
+
+			return !string.IsNullOrWhiteSpace(value as string);
+		}
+	}
+}

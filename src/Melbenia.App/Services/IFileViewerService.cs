@@ -1,0 +1,7 @@
+namespace Melbenia.App.Services
+{
+    public interface IFileViewerService
+    {
+        void ShowPDFTXTFromLocal(string filename);
+    }
+}

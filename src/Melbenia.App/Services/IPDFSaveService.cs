@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace Melbenia.App.Services
+{
+    public interface IPDFSaveService
+    {
+        string Save(MemoryStream memoryStream, string fileName);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melbenia.App.Utilities
+{
+    public class UpperDatosPersonales
+    {
+    }
+}

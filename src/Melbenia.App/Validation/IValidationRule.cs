@@ -1,0 +1,9 @@
+namespace Melbenia.App.Validation
+{
+    public interface IValidationRule<T>
+    {
+        string ValidationMessage { get; set; }
+
+        bool Check(T value);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melbenia.App.Validation
+{
+    public interface IValidity
+    {
+        bool IsValid { get; set; }
+    }
+}
