@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Melbenia.App.Pages;
 using Melbenia.App.Resources;
 using Melbenia.App.Services;
-using Melbenia.App.Services.Http;
-using Melbenia.App.Services.Http.Model;
 using Melbenia.App.Utilities;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 
 using Melbenia.App.Helpers;
-using Melbenia.App.ViewModel;
 using Melbenia.App.Model;
 using Melbenia.App.Resources;
 

@@ -41,7 +41,7 @@ namespace Melbenia.App.Pages
 
             var base_datos = DelegacionesBaseDatos.GetDirectorioContratosByBaseDatos(app.sede);
 
-            _url = "https://intranet.example/trabajadores/FirmaOTP/Recopilar.aspx?DNI=" + Data.datosPersonales.DNINIE + "&NUMCONTRATO=" + file.numContrato.ToString() + "&DELEGACION=" + base_datos + "&MOVIL=SI";
+            _url = RestService.UrlServidor("https://intranet.example/trabajadores/FirmaOTP/Recopilar.aspx?DNI=") + Data.datosPersonales.DNINIE + "&NUMCONTRATO=" + file.numContrato.ToString() + "&DELEGACION=" + base_datos + "&MOVIL=SI";
             CheckUrlExist();
         }
         

@@ -34,7 +34,7 @@ namespace Melbenia.App.Pages
             BindingContext = this;
             HideLoading();
 
-            _urlJustificante = "https://intranet.staffing-portal.example/trabajadores/justificante/RecogidaDatos.aspx?cv=" +
+            _urlJustificante = RestService.UrlServidor("https://intranet.staffing-portal.example/trabajadores/justificante/RecogidaDatos.aspx?cv=") +
                 Data.datosPersonales.codcv.ToString() +
                 "&nombre=" +
                 Data.datosPersonales.nombre +

@@ -42,14 +42,14 @@ namespace Melbenia.App.Pages
             if (file != null && file.numContrato > 0)
             {
                 _file = file;
-                _url = "https://portal.example/trabajadores/FirmaOTP/Recopilar.aspx?DNI=" + Data.datosPersonales.DNINIE
+                _url = RestService.UrlServidor("https://portal.example/trabajadores/FirmaOTP/Recopilar.aspx?DNI=") + Data.datosPersonales.DNINIE
                     + "&NUMCONTRATO=" + file.numContrato.ToString()
                     + "&DELEGACION=" + DelegacionString
                     + "&MOVIL=SI";
             }
             else
             {
-                _url = "https://portal.example/trabajadores/FirmaOTP/RecopilarPRL.aspx?DNI=" + Data.datosPersonales.DNINIE 
+                _url = RestService.UrlServidor("https://portal.example/trabajadores/FirmaOTP/RecopilarPRL.aspx?DNI=") + Data.datosPersonales.DNINIE 
                     +"&DELEGACION=" + DelegacionString   + "&MOVIL=SI";
 
             }

@@ -1,4 +1,3 @@
-using Melbenia.App.ApiServices;
 using Melbenia.App.Helpers;
 using Melbenia.App.Model;
 using Melbenia.App.Resources;

@@ -1,7 +1,6 @@
 using Melbenia.App.CustomRenderers;
 using Melbenia.App.Helpers;
 using Melbenia.App.Resources;
-using Melbenia.App.ViewModels;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Essentials;
@@ -13,6 +12,19 @@ namespace Melbenia.App
     public partial class pageAddEditExperiencia : ContentPage, ITabPage
     {
         private static readonly Color AccentColor = Color.FromRgb(243, 196, 60);
+
+        private Label lblError;
+        private ActivityIndicator loadingIndicator;
+        private StackLayout stackIndicator;
+        private BorderlessEntry entryFechaEntrada;
+        private BorderlessDatePicker pickerFechaEntrada;
+        private BorderlessEntry entryFechaSalida;
+        private BorderlessDatePicker pickerFechaSalida;
+        private Switch trabajandoActualmenteSwich;
+        private BorderlessPicker pickerEtts;
+        private BorderlessPicker pickerMotivos;
+        private StackLayout stackForm;
+        private StackLayout stackExperiencia;
 
         private void InitializeComponent()
         {

@@ -6,7 +6,6 @@ using Melbenia.App.Helpers;
 using Melbenia.App.Resources;
 using Melbenia.App.Services;
 using Melbenia.App.Utilities;
-using Melbenia.App.ViewModels;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -37,7 +36,7 @@ namespace Melbenia.App.Pages
                 // Mostramos un mensaje
                 await DisplayAlert(Resources_Modelo145.title.ToLower(), Resources_Modelo145.msgCompletarParaContinuar.ToLower(), AppResources.msgVale.ToLower());
                 string dlg = DelegacionesBaseDatos.GetDirectorioContratosByBaseDatos(app.sede);
-                var w = new pageModelo145WebView("https://intranet.empresa.example/trabajadores/modelo145/asistente145.aspx?DNI=" + Data.datosPersonales.DNINIE + "&DELEGACION=" + dlg + "&IDMODELO=" + idModelo + "&ANO=" + DateTime.Now.Year);
+                var w = new pageModelo145WebView(RestService.UrlServidor("https://intranet.empresa.example/trabajadores/modelo145/asistente145.aspx?DNI=") + Data.datosPersonales.DNINIE + "&DELEGACION=" + dlg + "&IDMODELO=" + idModelo + "&ANO=" + DateTime.Now.Year);
                 await Navigation.PushAsync(w);
             }
             else

@@ -1,6 +1,5 @@
 using Melbenia.App.CustomRenderers;
 using Melbenia.App.Model;
-using Melbenia.App.Models;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -17,67 +16,17 @@ namespace Melbenia.App.Pages
     public partial class pageLlamamiento : ContentPage, INotifyPropertyChanged
     {
         #region "ctor/overrides"
-        IHttpRequest httpRequest;
-        INavigationService navigationService;
-        ILanguageService languageService;
-        bool isBusy;
-        ObservableCollection<LlamamientoModel> llamamiento;
-
-        public pageLlamamiento()
-        {
-            InitializeComponent();
-            BindingContext = this;
-            httpRequest = ViewModelLocator.Resolve<IHttpRequest>();
-            navigationService = ViewModelLocator.Resolve<INavigationService>();
-            languageService = ViewModelLocator.Resolve<ILanguageService>();
-            var authenticationServices = ViewModelLocator.Resolve<IAuthenticationServices>();
-            LoadLanguages();
-            Task.Run(async()=> {
-                llamamiento = await httpRequest.GetLlamamiento((bool)Application.Current.Properties["offLine"], authenticationServices.LoginId("CLD_ANDROID"));
-                if (llamamiento == null)
-                    Device.BeginInvokeOnMainThread(() => lblError.IsVisible = true);
-                else if (llamamiento.Count == 1)
-                    Device.BeginInvokeOnMainThread(() => {
-                        stackLayoutSiLlamamiento.IsVisible = true;
-                        if (!string.IsNullOrEmpty(llamamiento[0].especialidad)) stackLayoutSiLlamamiento.BindingContext = llamamiento[0];
-                        else stackLayoutSiLlamamiento.BindingContext = llamamiento[0];
-                    });
-                else if (llamamiento.Count == 0)
-                    Device.BeginInvokeOnMainThread(() => stackLayoutNoLlamamiento.IsVisible = true);
-            });
-        }
-        private void LoadLanguages()
-        {
-            var literales = languageService.GetLiterals("es-ES");
-
-
-        }
-
-        public new bool IsBusy
-        {
-            get { return isBusy; }
-            set { isBusy = value; OnPropertyChanged(nameof(IsBusy)); }
-        }
-
-        private void rechazarIconButton_Clicked(object sender, EventArgs e)
-        {
-            Task.Run(async () => {
-                IsBusy = true;
-                await httpRequest.GetUserInformation(101, "CLD_ANDROID");
-                MessagingCenter.Send<object, LlamamientoModel>(this, pageMasterDetail.LL, llamamiento[0]);
-                IsBusy = false;
-            });
-        }
-
-        private void aceptarIconButton_Clicked(object sender, EventArgs e)
-        {
-            Task.Run(async () => {
-                IsBusy = true;
-                await httpRequest.GetUserInformation(100, "CLD_ANDROID");
-                MessagingCenter.Send<object, LlamamientoModel>(this, pageMasterDetail.LL, llamamiento[0]);
-                IsBusy = false;
-            });
-        }
+        StackLayout stackIndicator;
+        ActivityIndicator loadingIndicator;
+        Label lblError;
+        StackLayout llamamientoStackLayout;
+        StackLayout stackLayoutNoLlamamiento;
+        Label labelNoLlamamiento;
+        StackLayout stackLayoutSiLlamamiento;
+        StackLayout rechazarStackLayout;
+        IconButton rechazarIconButton;
+        StackLayout aceptarStackLayout;
+        IconButton aceptarIconButton;
 
         private void InitializeComponent()
         {

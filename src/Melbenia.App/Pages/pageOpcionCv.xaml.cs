@@ -40,7 +40,7 @@ namespace Melbenia.App.Pages
 			BindingContext = this;
 			Title = "inscripción";
 
-            wvTextKernel.Source = "https://intranet.example/trabajadores/inscripcion/registro/1";
+            wvTextKernel.Source = RestService.UrlServidor("https://intranet.example/trabajadores/inscripcion/registro/1");
 		}
 
 		void webviewNavigating(object sender, Xamarin.Forms.WebNavigatingEventArgs e)

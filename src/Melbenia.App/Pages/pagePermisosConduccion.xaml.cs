@@ -3,7 +3,6 @@ using System.Linq;
 using Xamarin.Forms;
 using System.ComponentModel;
 using Xamarin.Forms.Xaml;
-using Melbenia.App.HelpTools;
 using Melbenia.App.Model;
 using Melbenia.App.Services;
 using Melbenia.App.Resources;

@@ -1,8 +1,6 @@
 using Melbenia.App.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Melbenia.App.Models;
-using Melbenia.App.Util;
 
 
 namespace Melbenia.App.Pages

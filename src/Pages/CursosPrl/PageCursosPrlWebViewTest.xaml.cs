@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static Melbenia.App.Model.ServicioMoodle;
 
 namespace Melbenia.App.Pages.CursosPrl
 {
@@ -48,7 +47,7 @@ namespace Melbenia.App.Pages.CursosPrl
             try
             {
                 string courseId = _cursoPrl.testUrl.Substring(_cursoPrl.testUrl.LastIndexOf("=") + 1);
-                wvMoodle.Source = "https://intranet.example/moodle/mod/quiz/view_app.php?PRLUser=" + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + courseId;
+                wvMoodle.Source = Services.RestService.UrlServidor("https://intranet.example/moodle/mod/quiz/view_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + courseId;
             }
             catch(Exception ex)
             {
@@ -63,7 +62,7 @@ namespace Melbenia.App.Pages.CursosPrl
 
         async void webviewNavigated(object sender, WebNavigatedEventArgs e)
         {
-            if (e.Url.StartsWith("https://intranet.example/moodle/mod/quiz/"))
+            if (e.Url.StartsWith(Services.RestService.UrlServidor("https://intranet.example/moodle/mod/quiz/")))
             {
                 await EvaluateJavascript("document.getElementsByTagName('header')[0].style.display = 'none';");
                 await EvaluateJavascript("document.getElementById('page-header').style.display = 'none';");
@@ -72,17 +71,17 @@ namespace Melbenia.App.Pages.CursosPrl
                 await EvaluateJavascript("var my_tag = document.getElementsByTagName('input'); var count = my_tag.length; for (var i = 0; i < count; i++){ if (my_tag[i].value == 'Volver al curso') { my_tag[i].style.display = 'none'}; }");
             }
 
-            if (e.Url.StartsWith("https://intranet.example/trabajadores/NDFirmarPRL.php"))
+            if (e.Url.StartsWith(Services.RestService.UrlServidor("https://intranet.example/trabajadores/NDFirmarPRL.php")))
             {
                 Contrato contrato = new Contrato();
                 await Navigation.PushAsync(new pageFirmaWebViewJS(contrato));
             }
-            else if (_goFirma && !e.Url.StartsWith("https://intranet.example/trabajadores/NDFirmarPRL.php"))
+            else if (_goFirma && !e.Url.StartsWith(Services.RestService.UrlServidor("https://intranet.example/trabajadores/NDFirmarPRL.php")))
             {
                 //denuevo viniendo de unos cursos que me llevan a la firma
 
                 _goFirma = false;
-                wvMoodle.Source = "https://intranet.example/trabajadores/NDFirmarPRL.php";
+                wvMoodle.Source = Services.RestService.UrlServidor("https://intranet.example/trabajadores/NDFirmarPRL.php");
             }
             else
             {

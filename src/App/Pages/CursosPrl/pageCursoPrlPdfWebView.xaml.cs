@@ -62,7 +62,7 @@ namespace Melbenia.App.Pages.CursosPrl
             try {
 
                 string iVal = pdfUrl.Substring(pdfUrl.LastIndexOf("=") + 1);
-                newURL = "https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=" + app.email + "&PRLPass=" + app.pwd + "&id=" + iVal;
+                newURL = Services.RestService.UrlServidor("https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=") + app.email + "&PRLPass=" + app.pwd + "&id=" + iVal;
             }
             catch (Exception){}
 

@@ -1,9 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Melbenia.Data.DTO;
 using Melbenia.App.Resources;
 using Melbenia.App.CustomRenderers;
-using static Melbenia.Data.DTO.GedcorFile;
 
 namespace Melbenia.App.Pages
 {
@@ -215,6 +213,39 @@ namespace Melbenia.App.Pages
             };
             label.SetBinding(Label.TextProperty, textBinding);
             return label;
+        }
+
+        private ViewCell LoadFileIconTemplate()
+        {
+            var lblDescripcion = new Label
+            {
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                VerticalOptions = LayoutOptions.Center,
+                VerticalTextAlignment = TextAlignment.Center,
+                FontSize = 18
+            };
+            lblDescripcion.SetBinding(Label.TextProperty, new Binding("descripcion", converter: GetConverter("LowerCaseConverter")));
+
+            var btnDescargar = new IconButton
+            {
+                Text = (string)GetResource("IconDownload"),
+                TextColor = ColorPrincipal,
+                BackgroundColor = Color.White,
+                BorderColor = ColorPrincipal,
+                BorderWidth = 2,
+                WidthRequest = 40,
+                HeightRequest = 40,
+                CornerRadius = 20,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Margin = new Thickness(10, 0, 20, 0)
+            };
+            btnDescargar.SetBinding(Button.CommandParameterProperty, ".");
+            btnDescargar.Clicked += DownloadFile_Clicked;
+
+            var stackFila = CreateRow(CreateIconLabel("IconContratos"), lblDescripcion, btnDescargar);
+            stackFila.Margin = new Thickness(0, 5);
+            return new ViewCell { View = stackFila };
         }
 
         private static StackLayout CreateRow(params View[] views)

@@ -33,7 +33,7 @@ namespace Melbenia.App.Pages.CursosPrl
 
         App app = App.Current as App;
 
-        string IsEnableTestSrc = "https://intranet.example/moodle/theme/image.php/clean/core/1522848820/i/completion-auto-y";
+        string IsEnableTestSrc = Services.RestService.UrlServidor("https://intranet.example/moodle/theme/image.php/clean/core/1522848820/i/completion-auto-y");
 
         DownloadPdf _downloadPdf = new DownloadPdf();
         Model.CursoPrl _cursoPrl;
@@ -56,7 +56,7 @@ namespace Melbenia.App.Pages.CursosPrl
 
         void DoLoginMoodle()
         {
-            wvMoodle.Source = "https://intranet.example/moodle/course/view_app.php?PRLUser=" + Uri.EscapeDataString(Services.Data.datosPersonales.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + _cursoPrl.courseid.ToString();
+            wvMoodle.Source = Services.RestService.UrlServidor("https://intranet.example/moodle/course/view_app.php?PRLUser=") + Uri.EscapeDataString(Services.Data.datosPersonales.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + _cursoPrl.courseid.ToString();
         }
 
         void webviewNavigating(System.Object sender, Xamarin.Forms.WebNavigatingEventArgs e)
@@ -136,7 +136,7 @@ namespace Melbenia.App.Pages.CursosPrl
                 string currentUrl = _cursoPrl.pdfUrl;
                 string pid = currentUrl.Substring(currentUrl.LastIndexOf("=") + 1);
 
-                string urlPdf = "https://intranet.example/moodle/pluginfile_app.php?PRLUser=" + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + pid;
+                string urlPdf = Services.RestService.UrlServidor("https://intranet.example/moodle/pluginfile_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + pid;
 
                 string file_name = "cursoPrl.pdf";
                 var isFile = await _downloadPdf.SaveFile(urlPdf, file_name);

@@ -76,8 +76,21 @@ namespace Melbenia.App.Services
         private const int _timeoutSeconds = 20000;
 
         private readonly HttpClient client = new HttpClient();
-        private string urlBase = urlApiServer + ":" + portApiServer + "/api/";
+        private string urlBase = UrlServidor(urlApiServer + ":" + portApiServer + "/api/");
 
+
+        /// <summary>
+        /// Con la variable de entorno MELBENIA_SERVER (p. ej. http://127.0.0.1:8888) las direcciones de la intranet apuntan a ese servidor
+        /// </summary>
+        public static string UrlServidor(string url)
+        {
+            string servidor = Environment.GetEnvironmentVariable("MELBENIA_SERVER");
+            if (string.IsNullOrEmpty(servidor))
+                return url;
+
+            int inicioRuta = url.IndexOf('/', url.IndexOf("://") + 3);
+            return servidor.TrimEnd('/') + (inicioRuta < 0 ? "/" : url.Substring(inicioRuta));
+        }
 
         public RestService()
         {

@@ -76,7 +76,7 @@ namespace Melbenia.App.Pages.PlanesAcogida
 
         private string CreateUrl(string url)
         {
-            return "https://intranet.staffing.example/trabajadores/" + url;
+            return Services.RestService.UrlServidor("https://intranet.staffing.example/trabajadores/") + url;
         }
 
         protected override bool OnBackButtonPressed()

@@ -1,18 +1,14 @@
 using FFImageLoading.Forms;
 using Melbenia.App.Helpers;
-using Melbenia.App.Models.Arguments;
-using Melbenia.App.Repositories;
 using Melbenia.App.Resources;
 using Melbenia.App.Services;
-using Melbenia.App.ViewModel;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Melbenia.App.Services.Data;
+using static Melbenia.App.Services.Data;
 using System.IO;
-using Melbenia.App.Repositories.Base;
 using Melbenia.App.Utilities;
 using System.Net.Http;
 using System.Security.Cryptography;
@@ -50,7 +46,7 @@ namespace Melbenia.App.Pages
             InitializeComponent();
             BindingContext = this;
             _cvencriptado = Encrypt(datosPersonales.codcv.ToString(), _ky, _iv);
-            _urlJustificante = "https://intranet.melbenia.example/trabajadores/certCovid/CertificadoCovid.aspx?cv=" + _cvencriptado + "&del=" + app.sede;
+            _urlJustificante = RestService.UrlServidor("https://intranet.melbenia.example/trabajadores/certCovid/CertificadoCovid.aspx?cv=") + _cvencriptado + "&del=" + app.sede;
             HideLoading();
         }
 
