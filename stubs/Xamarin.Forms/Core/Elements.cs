@@ -252,12 +252,14 @@ public class Picker : View
     public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
     public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
     public IList<string> Items { get; } = new ObservableCollection<string>();
-    public BindingBase ItemDisplayBinding { get; set; }
+    BindingBase _display;
+    bool _filling;
+    public BindingBase ItemDisplayBinding { get => _display; set { _display = value; if (ItemsSource != null) Refill(null, null); } }
     public double FontSize { get; set; }
     public Color TextColor { get; set; }
     public event EventHandler SelectedIndexChanged;
 
-    public Picker() => ((ObservableCollection<string>)Items).CollectionChanged += (s, e) => { if (SelectedIndex >= Items.Count) SelectedIndex = -1; };
+    public Picker() => ((ObservableCollection<string>)Items).CollectionChanged += (s, e) => { if (!_filling && SelectedIndex >= Items.Count) SelectedIndex = -1; };
 
     void Fill(object o, object n)
     {
@@ -268,10 +270,12 @@ public class Picker : View
 
     void Refill(object s, EventArgs e)
     {
+        var sel = SelectedItem;
+        _filling = true;
         Items.Clear();
-        if (ItemsSource != null)
-            foreach (var i in ItemsSource) Items.Add((ItemDisplayBinding is Binding b ? Binding.Read(i, b.Path) : i)?.ToString());
-        SelectedIndex = ItemsSource?.IndexOf(SelectedItem) ?? -1;
+        foreach (var i in ItemsSource ?? Array.Empty<object>()) Items.Add((_display is Binding b ? Binding.Read(i, b.Path) : i)?.ToString());
+        _filling = false;
+        SelectedIndex = ItemsSource?.IndexOf(sel) ?? -1;
     }
 
     void IndexChanged()

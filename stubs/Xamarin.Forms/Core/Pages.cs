@@ -210,7 +210,7 @@ public class DataTemplate
 public class ItemsView<TVisual> : View where TVisual : BindableObject
 {
     public static readonly BindableProperty ItemsSourceProperty = BindableProperty.P<IEnumerable>(nameof(ItemsSource), null, BindingMode.OneWay, (b, o, n) => ((ItemsView<TVisual>)b).Source(o, n));
-    public static readonly BindableProperty ItemTemplateProperty = BindableProperty.P<DataTemplate>(nameof(ItemTemplate), null, BindingMode.OneWay, (b, o, n) => ((ItemsView<TVisual>)b).Build());
+    public static readonly BindableProperty ItemTemplateProperty = BindableProperty.P<DataTemplate>(nameof(ItemTemplate), null, BindingMode.OneWay, (b, o, n) => { var v = (ItemsView<TVisual>)b; v.Cells.Clear(); v.Build(); });
     public IEnumerable ItemsSource { get => (IEnumerable)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
     public DataTemplate ItemTemplate { get => (DataTemplate)GetValue(ItemTemplateProperty); set => SetValue(ItemTemplateProperty, value); }
     internal readonly List<TVisual> Cells = new();
@@ -227,16 +227,20 @@ public class ItemsView<TVisual> : View where TVisual : BindableObject
 
     void Build()
     {
-        foreach (var c in Cells) if (c is Element e) e.Parent = null;
+        var old = Cells.ToList();
         Cells.Clear();
-        if (ItemsSource == null) return;
-        foreach (var i in ItemsSource.Cast<object>().ToList())
+        foreach (var i in ItemsSource?.Cast<object>().ToList() ?? [])
         {
-            var c = (TVisual)(ItemTemplate?.CreateContent() ?? new TextCell { Text = i?.ToString() });
-            c.BindingContext = i;
-            if (c is Element e) e.Parent = this;
+            var c = old.FirstOrDefault(o => ReferenceEquals(o.BindingContext, i));
+            if (!old.Remove(c))
+            {
+                c = (TVisual)(ItemTemplate?.CreateContent() ?? new TextCell { Text = i?.ToString() });
+                c.BindingContext = i;
+                if (c is Element e) e.Parent = this;
+            }
             Cells.Add(c);
         }
+        foreach (var c in old) if (c is Element e) e.Parent = null;
     }
 }
 
@@ -346,7 +350,7 @@ public class Application : Element
                 {
                     JsonValueKind.True => true,
                     JsonValueKind.False => false,
-                    JsonValueKind.Number => v.TryGetInt32(out var i) ? i : v.TryGetInt64(out var l) ? l : v.GetDouble(),
+                    JsonValueKind.Number => v.TryGetInt32(out var i) ? i : v.TryGetInt64(out var l) ? (object)l : v.GetDouble(),
                     JsonValueKind.String => v.GetString(),
                     _ => null
                 };

@@ -135,7 +135,7 @@ public class WebView : View
         {
             string line = null;
             if (n.GetAncestors().Prepend(n).OfType<IElement>().Any(e => e.HasAttribute("hidden") || (e.GetAttribute("style") ?? "").Replace(" ", "").Contains("display:none"))) continue;
-            if (n is IText t) { if (!t.GetAncestors().Any(a => a is IElement { TagName: var tn } && Skip.Contains(tn))) text += " " + t.Data; continue; }
+            if (n is IText t) { if (!t.GetAncestors().Any(a => a is IElement { TagName: var tn } && Skip.Contains(tn))) text += t.Data; continue; }
             if (n is not IElement e) continue;
             line = e switch
             {

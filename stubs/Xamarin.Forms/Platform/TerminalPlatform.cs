@@ -36,7 +36,12 @@ public class TerminalPlatform : IDisposable
             foreach (var a in _q.GetConsumingEnumerable())
             {
                 try { a(); }
-                catch (Exception e) { Print($"error: {e.GetType().Name}: {e.Message} (at {(new StackTrace(e).GetFrame(0)?.GetMethod() is { } m ? m.DeclaringType?.Name + "." + m.Name : "?")})"); }
+                catch (Exception x)
+                {
+                    var e = x is System.Reflection.TargetInvocationException or AggregateException ? x.GetBaseException() : x;
+                    var m = new StackTrace(e).GetFrames().Select(f => f.GetMethod()).FirstOrDefault(m => m?.DeclaringType?.Namespace?.StartsWith("System") == false);
+                    Print($"error: {e.GetType().Name}: {e.Message}" + (m == null ? "" : $" (in {m.DeclaringType.Name}.{m.Name})"));
+                }
                 Interlocked.Increment(ref _stamp);
                 Interlocked.Decrement(ref _pending);
             }
@@ -176,11 +181,11 @@ public class TerminalPlatform : IDisposable
         for (var p = app?.MainPage; p != null;)
             p = p switch { NavigationPage n => n.CurrentPage, MasterDetailPage m => (md = m).IsPresented ? m.Master : m.Detail, TabbedPage t => (multi = t).CurrentPage, _ => null };
         int.TryParse(arg, out var num);
+        if (cmd is "tap" or "type" or "pick" or "toggle" or "date" or "row" && e is VisualElement { IsEnabled: false } or MenuItem { IsEnabled: false } or InputView { IsReadOnly: true }) { Print(id + " is disabled"); return; }
         switch (cmd)
         {
             case "tap":
-                if (e is Button { IsEnabled: false } || e is MenuItem { IsEnabled: false }) Print(id + " is disabled");
-                else if (e is Button b) b.Click();
+                if (e is Button b) b.Click();
                 else if (e is MenuItem mi) mi.Click();
                 else if (e is ListView { IsPullToRefreshEnabled: true } lv) lv.Pull();
                 else if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps) taps.ForEach(t => t.Tap(v));
@@ -259,10 +264,12 @@ public class TerminalPlatform : IDisposable
     {
         var sb = new StringBuilder();
         var ids = new Dictionary<string, Element>(StringComparer.OrdinalIgnoreCase);
+        string rowId = null;
+        int rowK = 0;
         void Line(Element e, bool vis, string ind, string text)
         {
             if (text == null) return;
-            var id = Id(e);
+            var id = rowId != null ? rowId + "." + ++rowK : Id(e);
             if (!vis) return;
             ids.TryAdd(id, e);
             sb.Append(ind).Append('[').Append(id).Append("] ").AppendLine(text);
@@ -326,8 +333,10 @@ public class TerminalPlatform : IDisposable
             if (c is ViewCell { View: { } vw }) Texts(vw);
             if (c is TextCell tc) texts.AddRange(new[] { tc.Text, tc.Detail }.Where(s => !string.IsNullOrEmpty(s)));
             if (vis) sb.Append(ind).Append("  ").Append(i + 1).Append(". ").AppendLine(string.Join(" | ", texts));
+            (rowId, rowK) = (Id((Element)c.Parent) + "." + (i + 1), 0);
             if (c is ViewCell vc) Walk(vc.View, vis, ind + "     ", true);
             foreach (var m in c.ContextActions) Line(m, vis, ind + "     ", $"<{m.Text}> (action)");
+            rowId = null;
         }
 
         var page = Application.Current?.MainPage;

@@ -10,7 +10,7 @@ public interface IMarkupExtension { object ProvideValue(IServiceProvider service
 
 public enum XamlCompilationOptions { Skip = 1, Compile = 2 }
 
-[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class)]
+[AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Module | AttributeTargets.Class, AllowMultiple = true)]
 public sealed class XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) : Attribute { public XamlCompilationOptions XamlCompilationOptions => xamlCompilationOptions; }
 
 public class XamlParseException(string message) : Exception(message) { }
