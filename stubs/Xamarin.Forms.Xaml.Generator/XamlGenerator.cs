@@ -16,11 +16,13 @@ namespace Xamarin.Forms.Xaml.Generator
         {
             var files = context.AdditionalTextsProvider
                 .Where(f => f.Path.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase))
-                .Select((f, ct) => f.GetText(ct)?.ToString());
-            context.RegisterSourceOutput(files, (spc, text) =>
+                .Select((f, ct) => (f.Path, Text: f.GetText(ct)?.ToString()));
+            context.RegisterSourceOutput(files, (spc, f) =>
             {
-                var (name, code) = Generate(text);
-                if (code != null) spc.AddSource(name + ".xaml.g.cs", code);
+                var (name, code) = Generate(f.Text);
+                uint h = 2166136261;
+                foreach (var c in f.Path) h = (h ^ c) * 16777619;
+                if (code != null) spc.AddSource($"{name}.{h:x8}.xaml.g.cs", code);
             });
         }
 

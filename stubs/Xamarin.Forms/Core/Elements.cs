@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows.Input;
+using Xamarin.Forms.Platform.Terminal;
 
 namespace Xamarin.Forms;
 
@@ -81,8 +82,9 @@ public class VisualElement : Element
 
     public VisualElement() => Triggers = new ElementList<TriggerBase>(null, (t, add) => { if (add) t.Attach(this); });
 
-    public bool Focus() { IsFocused = true; Focused?.Invoke(this, new FocusEventArgs(this, true)); return true; }
-    public void Unfocus() { IsFocused = false; Unfocused?.Invoke(this, new FocusEventArgs(this, false)); }
+    public bool Focus() { Focusing(true); if (this is Picker or DatePicker) TerminalPlatform.Choose(this); return true; }
+    public void Unfocus() => Focusing(false);
+    internal void Focusing(bool on) { IsFocused = on; (on ? Focused : Unfocused)?.Invoke(this, new FocusEventArgs(this, on)); }
     protected void InvalidateMeasure() { }
 }
 

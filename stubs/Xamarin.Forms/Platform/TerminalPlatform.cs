@@ -153,6 +153,32 @@ public class TerminalPlatform : IDisposable
             return null;
         }, (T)null);
 
+    // The dialog a phone opens when the app focuses a picker or a date picker.
+    internal static void Choose(VisualElement v) =>
+        Open(v is Picker p ? $"--- choose{(string.IsNullOrEmpty(p.Title) ? "" : " " + p.Title)}: answer N or TEXT of {string.Join(" ", p.Items.Select((s, i) => $"{i + 1}) {s}"))}, or answer with nothing to cancel ---"
+            : "--- choose a date: answer yyyy-MM-dd, or answer with nothing to cancel ---", (a, t) =>
+        {
+            if (!string.IsNullOrEmpty(a) && (v is Picker pk ? !Pick(pk, a) : !Date((DatePicker)v, a))) return "not a choice: " + a;
+            v.Unfocus();
+            t.SetResult(true);
+            return null;
+        }, false);
+
+    static bool Pick(Picker p, string a)
+    {
+        int i = int.TryParse(a, out var n) ? n - 1 : p.Items.IndexOf(p.Items.FirstOrDefault(s => string.Equals(s, a, StringComparison.OrdinalIgnoreCase)));
+        if (i < 0 || i >= p.Items.Count) return false;
+        p.SelectedIndex = i;
+        return true;
+    }
+
+    static bool Date(DatePicker d, string a)
+    {
+        if (!DateTime.TryParseExact(a, "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date)) return false;
+        d.Date = date;
+        return true;
+    }
+
     void Do(string line)
     {
         var w = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
@@ -187,6 +213,7 @@ public class TerminalPlatform : IDisposable
             case "tap":
                 if (e is Button b) b.Click();
                 else if (e is MenuItem mi) mi.Click();
+                else if (e is InputView iv0) { iv0.Focus(); iv0.Unfocus(); }
                 else if (e is ListView { IsPullToRefreshEnabled: true } lv) lv.Pull();
                 else if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps) taps.ForEach(t => t.Tap(v));
                 else Unknown(cmd, id, e);
@@ -196,21 +223,18 @@ public class TerminalPlatform : IDisposable
                 else Unknown(cmd, id, e);
                 break;
             case "pick":
-                if (e is Picker pk)
+            case "date":
+                if (e is Picker or DatePicker)
                 {
-                    int i = int.TryParse(arg, out var n) ? n - 1 : pk.Items.IndexOf(pk.Items.FirstOrDefault(s => string.Equals(s, arg, StringComparison.OrdinalIgnoreCase)));
-                    if (i < 0 || i >= pk.Items.Count) { Print($"no item {arg} in {id}"); break; }
-                    pk.Focus(); pk.SelectedIndex = i; pk.Unfocus();
+                    var v = (VisualElement)e;
+                    v.Focusing(true);
+                    if (!(e is Picker pk ? Pick(pk, arg) : Date((DatePicker)e, arg))) Print(e is Picker ? $"no item {arg} in {id}" : "date must be yyyy-MM-dd");
+                    v.Unfocus();
                 }
                 else Unknown(cmd, id, e);
                 break;
             case "toggle":
                 if (e is Switch sw) sw.IsToggled = !sw.IsToggled;
-                else Unknown(cmd, id, e);
-                break;
-            case "date":
-                if (e is DatePicker dp && DateTime.TryParseExact(arg, "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var date)) { dp.Focus(); dp.Date = date; dp.Unfocus(); }
-                else if (e is DatePicker) Print("date must be yyyy-MM-dd");
                 else Unknown(cmd, id, e);
                 break;
             case "row":
