@@ -648,7 +648,7 @@ namespace Melbenia.App.Pages
                         if (property.Name.Equals("permisos"))
                         {
                             StackLayout stackNoShowHeader = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#f3c43c"), Margin = new Thickness(0, 0) };
-                            Label _lblIcon = new IconLabel
+                            _lblIcon = new IconLabel
                             {
                                 Text = "\uf2bb",
                                 VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
@@ -656,7 +656,7 @@ namespace Melbenia.App.Pages
                                 FontSize = 18,
                                 TextColor = Color.FromHex("#fff"),
                             };
-                            Label lblTitle = new BorderlessLabel
+                            lblTitle = new BorderlessLabel
                             {
                                 Text = Resources_DatosPersonales.datosContacto.ToLower(),
                                 TextColor = Color.FromHex("#fff"),
@@ -676,7 +676,7 @@ namespace Melbenia.App.Pages
                         if (property.Name.Equals("provincia"))
                         {
                             StackLayout stackShowHeader = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#f3c43c"), Margin = new Thickness(0, 0) };
-                            Label _lblIcon = new IconLabel
+                            _lblIcon = new IconLabel
                             {
                                 Text = "\uf64a",
                                 VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
@@ -704,7 +704,7 @@ namespace Melbenia.App.Pages
                         if (property.Name.Equals("dnavidad"))
                         {
                             StackLayout stackNoShowHeader = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Color.FromHex("#f3c43c"), Margin = new Thickness(0, 0) };
-                            Label _lblIcon = new IconLabel
+                            _lblIcon = new IconLabel
                             {
                                 Text = "\uf153",
                                 VerticalTextAlignment = Xamarin.Forms.TextAlignment.Center,
@@ -712,7 +712,7 @@ namespace Melbenia.App.Pages
                                 FontSize = 18,
                                 TextColor = Color.FromHex("#fff"),
                             };
-                            Label lblTitle = new BorderlessLabel
+                            lblTitle = new BorderlessLabel
                             {
                                 Text = Resources_DatosPersonales.expectativasSalariales.ToLower(),
                                 TextColor = Color.FromHex("#fff"),
