@@ -74,7 +74,9 @@ public static class Servidor
         IResult M(string t, string b) => H(t, $"<header>Moodle · Formación PRL Melbenia</header><nav>Mis cursos</nav><div id=\"page-header\"></div><div id=\"region-main\">{b}</div><div id=\"page-footer\">Melbenia</div>");
         IResult Pdf(params string[][] pages) => Results.Bytes(PdfBytes(pages), "application/pdf");
         string F(JsonNode d) => DateTime.TryParse(Str(d), out var t) ? t.ToString("dd/MM/yyyy") : "";
-        JsonArray Visibles() => Arr(L(S, "ofertas").Where(o => Bo(o["visibleEnWeb"])), x => x["inscrito"] = false);
+        // with a candidate (useralldata), the offers that any CV of its DNI applied to come marked as inscrito
+        JsonArray Visibles(JsonObject d = null) => Arr(L(S, "ofertas").Where(o => Bo(o["visibleEnWeb"])), x => x["inscrito"] = d != null
+            && ByDni(Sede(0, Str(x["delegacion"]), 1), Str(d["DNINIE"])) is { } cv && Insc(Str(cv["sede"]), I(cv["codcv"])).Any(i => I(i["codOferta"]) == I(x["codigo"])));
         JsonArray Docs(JsonObject c, string k, HttpContext h) => Arr(L(c, k), x =>
         {
             if (k == "contratos") foreach (var f in L(x, "listaFiles")) f["ruta"] = $"{Base(h)}/trabajadores/ficheros/contratos/{f["codigo"]}.pdf";
@@ -93,7 +95,7 @@ public static class Servidor
             {
                 ["result"] = 0,
                 ["usuario"] = new JsonObject { ["Email"] = Str(d["email"]), ["Password"] = Str(c["password"]), ["sede"] = Str(c["sede"]), ["DNI"] = Str(d["DNINIE"]), ["nuevoRegistro"] = false, ["rpgd1"] = Bo(d["rpgd1"]), ["rpgd2"] = Bo(d["rpgd2"]), ["listaErrores"] = new JsonArray(), ["result"] = 0 },
-                ["datoPersonal"] = d.DeepClone(), ["listOfertasDisponibles"] = Visibles(), ["listNominasDisponibles"] = Docs(c, "nominas", h), ["listIrpfDisponibles"] = Docs(c, "irpf", h), ["listContratosDisponibles"] = Docs(c, "contratos", h),
+                ["datoPersonal"] = d.DeepClone(), ["listOfertasDisponibles"] = Visibles(d), ["listNominasDisponibles"] = Docs(c, "nominas", h), ["listIrpfDisponibles"] = Docs(c, "irpf", h), ["listContratosDisponibles"] = Docs(c, "contratos", h),
                 ["rpgd"] = Bo(d["rpgd1"]) && Bo(d["rpgd2"]), ["showPlanesAcogida"] = Bo(d["showPlanesAcogida"])
             };
             foreach (var p in "listFormacion formacion listIdioma idiomas listInformatica informatica listExperiencia experiencia listExperienciaMelbenia melbenia".Split(' ').Chunk(2)) o[p[0]] = L(c, p[1]).DeepClone();

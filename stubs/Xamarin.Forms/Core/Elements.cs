@@ -251,7 +251,7 @@ public class Picker : View
         (b, o, n) => { var p = (Picker)b; p.SelectedIndex = p.ItemsSource?.IndexOf(n) ?? p.Items.IndexOf(n as string); });
     public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
     public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-    public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
+    public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, Math.Min(value, Items.Count - 1)); }
     public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
     public IList<string> Items { get; } = new ObservableCollection<string>();
     BindingBase _display;
