@@ -238,7 +238,9 @@ public static class Servidor
         });
         a.MapGet("/ofertas/inscritas/{s}/{n}", (string s, int n) => J(Insc(s, n).Select(i => I(i["codOferta"]))));
         a.MapGet("/ofertas/inscritasObject/{s}/{n}", (string s, int n) => J(Insc(s, n).Select(i => new { codOferta = I(i["codOferta"]), delegacion = Sede(1, s, 0) })));
-        a.MapGet("/ofertas/inscritasList/{s}/{n}", (string s, int n) => J(Arr(L(S, "ofertas").Where(o => Insc(s, n).Any(i => I(i["codOferta"]) == I(o["codigo"]))), x => x["inscrito"] = true)));
+        // the applications of every CV of the candidate's DNI, as useralldata marks them
+        a.MapGet("/ofertas/inscritasList/{s}/{n}", (string s, int n) => J(Arr(L(S, "ofertas").Where(o => Cvs().Where(c => Cv(s, n) is { } m && Eq(Dp(c)["DNINIE"], Str(Dp(m)["DNINIE"])))
+            .Any(c => Insc(Str(c["sede"]), I(c["codcv"])).Any(i => I(i["codOferta"]) == I(o["codigo"])))), x => x["inscrito"] = true)));
 
         // --- employment documents, PRL, welcome plans ---
         foreach (var k in new[] { "contratos", "nominas", "irpf" })
