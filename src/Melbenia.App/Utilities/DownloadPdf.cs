@@ -25,7 +25,7 @@ namespace Melbenia.App.Utilities
         {
             try
             {
-                if (!Uri.IsWellFormedUriString(url, UriKind.Absolute))
+                if (!Uri.TryCreate(url, UriKind.Absolute, out _))
                     url = RestService.UrlServidor(urlFicheros) + url;
 
                 using (var client = new HttpClient())

@@ -253,7 +253,7 @@ public class Picker : View
     public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
     public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, Math.Min(value, Items.Count - 1)); }
     public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-    public IList<string> Items { get; } = new ObservableCollection<string>();
+    public IList<string> Items { get; } = new PickerItems();
     BindingBase _display;
     bool _filling;
     public BindingBase ItemDisplayBinding { get => _display; set { _display = value; if (ItemsSource != null) Refill(null, null); } }
@@ -261,7 +261,19 @@ public class Picker : View
     public Color TextColor { get; set; }
     public event EventHandler SelectedIndexChanged;
 
-    public Picker() => ((ObservableCollection<string>)Items).CollectionChanged += (s, e) => { if (!_filling && SelectedIndex >= Items.Count) SelectedIndex = -1; };
+    public Picker()
+    {
+        ((PickerItems)Items).Locked = () => ItemsSource != null && !_filling;
+        ((ObservableCollection<string>)Items).CollectionChanged += (s, e) => { if (!_filling && SelectedIndex >= Items.Count) SelectedIndex = -1; };
+    }
+
+    sealed class PickerItems : ObservableCollection<string>
+    {
+        public Func<bool> Locked;
+        void Check() { if (Locked()) throw new InvalidOperationException("Items can not be changed while ItemsSource is set"); }
+        protected override void ClearItems() { Check(); base.ClearItems(); }
+        protected override void InsertItem(int i, string s) { Check(); base.InsertItem(i, s); }
+    }
 
     void Fill(object o, object n)
     {

@@ -39,7 +39,7 @@ public class WebView : View
 {
     static IBrowsingContext _browser;
     static IBrowsingContext Browser => _browser ??= BrowsingContext.New(Configuration.Default
-        .WithDefaultLoader(new LoaderOptions { IsResourceLoadingEnabled = true }).WithDefaultCookies().WithJs());
+        .WithDefaultLoader(new LoaderOptions { IsResourceLoadingEnabled = true }).WithDefaultCookies().WithCss().WithJs());
 
     public static readonly BindableProperty SourceProperty = BindableProperty.P<WebViewSource>(nameof(Source), null, BindingMode.OneWay,
         (b, o, n) => { if (n is UrlWebViewSource { Url: { } u }) Device.BeginInvokeOnMainThread(() => ((WebView)b).Go(u, c => c.OpenAsync(u))); });
