@@ -97,6 +97,8 @@ public class CursosPrlTests
         ActivitySource.AddActivityListener(escucha);
         using var s = new Sesion();
         s.LoginA();
+        Melbenia.App.Services.Data.usuario = null; // as in a new process: the app starts logged in
+        s.Arrancar();
         var p = s.Abrir("planes de acogida");
         p = s.Run("tap " + Pantalla.Id(p, "<tu contrato>"));
         Assert.Contains("/trabajadores/videos/V3%20Workforce%20es.mp4", p);

@@ -692,6 +692,7 @@ namespace Melbenia.App.Services
             {
                 servicioWeb = new RestService();
                 UserAllData userAllData = await servicioWeb.LoadUserAllData(usuario);
+                Data.usuario = usuario;
                 datosPersonales = userAllData.datoPersonal;
                 Formaciones = userAllData.listFormacion;
                 Idiomas = userAllData.listIdioma;
