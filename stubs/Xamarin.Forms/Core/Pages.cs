@@ -84,7 +84,7 @@ public class NavigationPage : Page, INavigation
         return new NoNavigation();
     }
 
-    void Push(Page p) { var old = CurrentPage; _stack.Add(p); p.Parent = this; Swap(old, p); }
+    void Push(Page p) { var old = CurrentPage; _stack.Add(p); p.Parent = this; TerminalPlatform.Parking(p); Swap(old, p); }
 
     public Task PushAsync(Page page) { Push(page); return Task.CompletedTask; }
 

@@ -18,12 +18,14 @@ public class TerminalPlatform : IDisposable
     long _stamp;
     bool _quit;
     Dictionary<string, Element> _ids = new();
+    Page _parkedOn;
+    int _parkedOps;
 
     sealed class Context(TerminalPlatform p) : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object state) => p.Enqueue(() => d(state));
         public override void OperationStarted() { Interlocked.Increment(ref p._ops); Interlocked.Increment(ref p._stamp); }
-        public override void OperationCompleted() { Interlocked.Decrement(ref p._ops); Interlocked.Increment(ref p._stamp); }
+        public override void OperationCompleted() { if (Interlocked.Decrement(ref p._ops) < p._parkedOps) p._parkedOn = null; Interlocked.Increment(ref p._stamp); }
         public override SynchronizationContext CreateCopy() => this;
     }
 
@@ -55,6 +57,9 @@ public class TerminalPlatform : IDisposable
         Interlocked.Increment(ref _stamp);
         _q.Add(a);
     }
+
+    // A handler that pushed a page and awaits its closing waits for the user, as one awaiting an alert does.
+    internal static void Parking(Page p) { if (_current is { } t) (t._parkedOn, t._parkedOps) = (p, Volatile.Read(ref t._ops)); }
 
     internal static void Post(Action a)
     {
@@ -110,7 +115,8 @@ public class TerminalPlatform : IDisposable
         string late = null;
         while (true)
         {
-            bool idle = Volatile.Read(ref _pending) == 0 && (Volatile.Read(ref _ops) <= 0 || Prompt != null);
+            int ops = Volatile.Read(ref _ops);
+            bool idle = Volatile.Read(ref _pending) == 0 && (ops <= 0 || Prompt != null || _parkedOn is { _shown: true } && ops == _parkedOps);
             long st = Interlocked.Read(ref _stamp);
             if (!idle || st != seen) { seen = st; quiet = sw.ElapsedMilliseconds; }
             else if (sw.ElapsedMilliseconds - quiet >= 200) break;
@@ -328,6 +334,7 @@ public class TerminalPlatform : IDisposable
                     break;
                 case TableView t:
                     int n = 0;
+                    _ = t.AllCells.Count();
                     foreach (var s in t.Root)
                     {
                         if (vis && !string.IsNullOrEmpty(s.Title)) sb.Append(ind).Append("  ").AppendLine(s.Title);
