@@ -16,8 +16,8 @@ static class Intranet
 
     public static JsonNode Get(Sesion s, string ruta) => JsonNode.Parse(Cliente(s).GetStringAsync(ruta).Result);
 
-    public static void Post(Sesion s, string ruta, JsonNode cuerpo) =>
-        Cliente(s).PostAsync(ruta, new StringContent(cuerpo.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode();
+    public static string Post(Sesion s, string ruta, JsonNode cuerpo) =>
+        Cliente(s).PostAsync(ruta, new StringContent(cuerpo.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
 }
 
 public class DatosPersonalesTests
