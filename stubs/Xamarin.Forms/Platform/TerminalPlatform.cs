@@ -19,13 +19,13 @@ public class TerminalPlatform : IDisposable
     bool _quit;
     Dictionary<string, Element> _ids = new();
     Page _parkedOn;
-    int _parkedOps;
+    Type _parkedBy;
 
     sealed class Context(TerminalPlatform p) : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object state) => p.Enqueue(() => d(state));
         public override void OperationStarted() { Interlocked.Increment(ref p._ops); Interlocked.Increment(ref p._stamp); }
-        public override void OperationCompleted() { if (Interlocked.Decrement(ref p._ops) < p._parkedOps) p._parkedOn = null; Interlocked.Increment(ref p._stamp); }
+        public override void OperationCompleted() { if (p._parkedBy != null && AsyncVoid() == p._parkedBy) p._parkedBy = null; Interlocked.Decrement(ref p._ops); Interlocked.Increment(ref p._stamp); }
         public override SynchronizationContext CreateCopy() => this;
     }
 
@@ -58,8 +58,11 @@ public class TerminalPlatform : IDisposable
         _q.Add(a);
     }
 
-    // A handler that pushed a page and awaits its closing waits for the user, as one awaiting an alert does.
-    internal static void Parking(Page p) { if (_current is { } t) (t._parkedOn, t._parkedOps) = (p, Volatile.Read(ref t._ops)); }
+    // An async void handler that pushed a page and awaits its closing waits for the user, as one awaiting an alert does.
+    internal static void Parking(Page p) { if (_current is { } t) (t._parkedOn, t._parkedBy) = (p, AsyncVoid()); }
+
+    static Type AsyncVoid() => new StackTrace().GetFrames().Select(f => f.GetMethod()?.DeclaringType)
+        .FirstOrDefault(t => t?.GetField("<>t__builder")?.FieldType == typeof(System.Runtime.CompilerServices.AsyncVoidMethodBuilder));
 
     internal static void Post(Action a)
     {
@@ -116,7 +119,7 @@ public class TerminalPlatform : IDisposable
         while (true)
         {
             int ops = Volatile.Read(ref _ops);
-            bool idle = Volatile.Read(ref _pending) == 0 && (ops <= 0 || Prompt != null || _parkedOn is { _shown: true } && ops == _parkedOps);
+            bool idle = Volatile.Read(ref _pending) == 0 && (ops <= 0 || Prompt != null || ops == 1 && _parkedBy != null && _parkedOn._shown);
             long st = Interlocked.Read(ref _stamp);
             if (!idle || st != seen) { seen = st; quiet = sw.ElapsedMilliseconds; }
             else if (sw.ElapsedMilliseconds - quiet >= 200) break;
