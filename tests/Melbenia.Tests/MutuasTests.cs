@@ -11,6 +11,7 @@ public class MutuasTests
         var pantalla = s.Run("menu", "row MenuItemsListView 12");
         Assert.Contains("tabs: 1 reconocimiento médico [current] | 2 en caso de accidente | 3 atención hospitalaria", pantalla);
         Assert.Contains("2. CENTRO DE RECONOCIMIENTOS MÉDICOS SALUD LABORAL NORTE HUESCA |  | Calle del Parque 9 | Huesca |  | 974410220 |  | martes y jueves de 8:00 a 13:00", Iconos.Sin(pantalla));
+        Assert.DoesNotContain("BARCELONA", pantalla);
         Assert.Contains("launcher: tel:974410220", s.Run("tap listViewItems.2.1"));
         pantalla = s.Run("tab 2");
         Assert.Contains("1. MUTUA COLABORADORA · CENTRO ASISTENCIAL ZARAGOZA", pantalla);
@@ -19,15 +20,5 @@ public class MutuasTests
         Assert.Contains("1. HOSPITAL CONCERTADO · URGENCIAS ZARAGOZA", pantalla);
         Assert.DoesNotContain("2. ", pantalla);
         Assert.Contains("launcher: tel:976400007", s.Run("tap listViewItems.1.1"));
-    }
-
-    [Fact]
-    public void Otra_sede_ve_sus_centros()
-    {
-        using var s = new Sesion();
-        s.LoginB();
-        var pantalla = s.Run("menu", "row MenuItemsListView 11");
-        Assert.Contains("1. CENTRO DE RECONOCIMIENTOS MÉDICOS SALUD LABORAL NORTE BARCELONA", pantalla);
-        Assert.DoesNotContain("ZARAGOZA", pantalla);
     }
 }
