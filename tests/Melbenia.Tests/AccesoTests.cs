@@ -1,27 +1,6 @@
 // Issue 3: logging in, forgotten password, RGPD consents, closed office, menu, logout and restart, against the server.
-using System.Net.Http.Headers;
-using System.Text;
 
 namespace Melbenia.Tests;
-
-public static class Ayuda
-{
-    /// <summary>Opens the side menu and taps the item with that title.</summary>
-    public static string Menu(this Sesion s, string titulo)
-    {
-        var linea = s.Run("menu").Split('\n').First(l => l.TrimEnd().EndsWith("| " + titulo));
-        return s.Run("row MenuItemsListView " + linea.Trim().Split('.')[0]);
-    }
-
-    /// <summary>A call to the server's API as another device would make it (GET without body).</summary>
-    public static string Api(this Sesion s, string ruta, string json = null)
-    {
-        using var c = new HttpClient();
-        c.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("API_USER:API_PASSWORD")));
-        var r = json == null ? c.GetAsync(s.Url + "/api/" + ruta).Result : c.PostAsync(s.Url + "/api/" + ruta, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-        return r.Content.ReadAsStringAsync().Result;
-    }
-}
 
 public class AccesoTests
 {

@@ -11,7 +11,7 @@ public class ContratosTests
     {
         using var s = new Sesion();
         s.LoginB();
-        var p = s.Abrir("contratos");
+        var p = s.Menu("contratos");
         Assert.Contains("alert: modelo 145", p);
         p = s.Run("answer vale");
         Assert.Contains("asistente145.aspx?DNI=47821359N&DELEGACION=Martorell&IDMODELO=501&ANO=", p);
@@ -28,7 +28,7 @@ public class ContratosTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Abrir("contratos");
+        var p = s.Menu("contratos");
         Assert.Contains("tabs: 1 firmados | 2 pendientes [current]", p);
         Assert.Contains("11-01-2027 - 31-03-2027", p);
 
@@ -50,7 +50,7 @@ public class ContratosTests
     {
         using var s = new Sesion();
         s.LoginA();
-        s.Abrir("contratos");
+        s.Menu("contratos");
         var p = s.Run("tab 1", "row listViewItems 1");
         foreach (var dato in new[] { "70012", "Industrias Cierzo S.A.", "07/01/2025", "FIN OBRA", "Operario/a de producción", "401" })
             Assert.Contains(dato, p);
@@ -67,7 +67,7 @@ public class ContratosTests
     {
         using var s = new Sesion();
         s.LoginA();
-        s.Abrir("contratos");
+        s.Menu("contratos");
         var p = s.Run("row listViewItems 1");
         p = s.Run("tap " + Pantalla.Id(p, "<firmar>"));
         Assert.Contains("Recopilar.aspx?DNI=25471836A&NUMCONTRATO=70013&DELEGACION=Zaragoza&MOVIL=SI", p);
@@ -79,7 +79,7 @@ public class ContratosTests
         Assert.Contains("11-01-2027 - 31-03-2027", p);
 
         s.Arrancar();
-        p = s.Abrir("contratos");
+        p = s.Menu("contratos");
         Assert.Contains("tabs: 1 firmados [current] | 2 pendientes", p);
         Assert.Contains("11-01-2027 - 31-03-2027", p);
     }
@@ -87,13 +87,6 @@ public class ContratosTests
 
 static class Pantalla
 {
-    /// <summary>Opens the side menu and taps the item with that title.</summary>
-    public static string Abrir(this Sesion s, string titulo)
-    {
-        var fila = s.Run("menu").Split('\n').First(l => l.TrimEnd().EndsWith("| " + titulo)).Trim().Split('.')[0];
-        return s.Run("row MenuItemsListView " + fila);
-    }
-
     /// <summary>The id of the element on the line that holds the text (or on a line after it).</summary>
     public static string Id(string pantalla, string texto, int despues = 0)
     {

@@ -12,7 +12,7 @@ public class CursosPrlTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Abrir("cursos prl");
+        var p = s.Menu("cursos prl");
         Assert.Contains("tabs: 1 sin firmar [current] | 2 firmados | 3 empresa", p);
         Assert.Matches("(?s)riesgos generales en almacenes.*manejo seguro de carretillas.*pantallas de visualización", p);
         var lista = ((TabbedPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage).CurrentPage.FindByName<ListView>("listViewItems");
@@ -32,7 +32,7 @@ public class CursosPrlTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Run("tap " + Pantalla.Id(s.Abrir("cursos prl"), "riesgos generales"));
+        var p = s.Run("tap " + Pantalla.Id(s.Menu("cursos prl"), "riesgos generales"));
         Assert.Contains("== prl riesgos generales en almacenes ==", p);
         Assert.DoesNotContain("<hacer el test>", p);
 
@@ -47,7 +47,7 @@ public class CursosPrlTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Run("tap " + Pantalla.Id(s.Abrir("cursos prl"), "carretillas"));
+        var p = s.Run("tap " + Pantalla.Id(s.Menu("cursos prl"), "carretillas"));
         s.Run("tap " + Pantalla.Id(p, "<ver el curso>"));
         p = s.Run("back");
         p = s.Run("tap " + Pantalla.Id(p, "carretillas"));
@@ -59,7 +59,7 @@ public class CursosPrlTests
         Assert.Contains("No has superado el test", s.Run("web type p1 si", "web type p2 si", "web tap btnTerminar"));
         Assert.Contains("Has superado el test", s.Run("web type p1 si", "web type p2 no", "web tap btnTerminar"));
 
-        p = s.Run("tap " + Pantalla.Id(s.Abrir("cursos prl"), "carretillas"));
+        p = s.Run("tap " + Pantalla.Id(s.Menu("cursos prl"), "carretillas"));
         Assert.Contains("[btnGoFirma] <firmar el curso>", p);
     }
 
@@ -68,7 +68,7 @@ public class CursosPrlTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Run("tap " + Pantalla.Id(s.Abrir("cursos prl"), "pantallas de visualización"), "tap btnGoFirma");
+        var p = s.Run("tap " + Pantalla.Id(s.Menu("cursos prl"), "pantallas de visualización"), "tap btnGoFirma");
         Assert.Contains("RecopilarPRL.aspx?DNI=25471836A&DELEGACION=Zaragoza&MOVIL=SI", p);
         s.Run("web tap btnEnviar");
         p = s.Run("web type codigo " + Sesion.Enviado("600111222"), "web tap btnFirmar");
@@ -99,13 +99,13 @@ public class CursosPrlTests
         s.LoginA();
         Melbenia.App.Services.Data.usuario = null; // as in a new process: the app starts logged in
         s.Arrancar();
-        var p = s.Abrir("planes de acogida");
+        var p = s.Menu("planes de acogida");
         p = s.Run("tap " + Pantalla.Id(p, "<tu contrato>"));
         Assert.Contains("/trabajadores/videos/V3%20Workforce%20es.mp4", p);
         Assert.Contains("(video/mp4)", p);
         lock (pedidas) Assert.Contains(s.Url + "/api/planesacogida/ZARAGOZA/1001/3 200", pedidas);
 
-        p = s.Abrir("planes de acogida");
+        p = s.Menu("planes de acogida");
         p = s.Run("tab 2", "tap listViewItems.1.2");
         Assert.Contains("== plan de acogida industrias cierzo ==", p);
         Assert.Contains("<ver el curso>", p);

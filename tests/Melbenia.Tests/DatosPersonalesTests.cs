@@ -1,6 +1,4 @@
 // Issue 5: personal data, driving licences, the menu's unsaved-changes guard and the profile photo.
-using System.Net.Http.Headers;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace Melbenia.Tests;
@@ -8,16 +6,9 @@ namespace Melbenia.Tests;
 /// <summary>The intranet's own API, to read or set what it stores (as the office would).</summary>
 static class Intranet
 {
-    static HttpClient Cliente(Sesion s) => new()
-    {
-        BaseAddress = new Uri(s.Url + "/api/"),
-        DefaultRequestHeaders = { Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("API_USER:API_PASSWORD"))) }
-    };
+    public static JsonNode Get(Sesion s, string ruta) => JsonNode.Parse(s.Api(ruta));
 
-    public static JsonNode Get(Sesion s, string ruta) => JsonNode.Parse(Cliente(s).GetStringAsync(ruta).Result);
-
-    public static string Post(Sesion s, string ruta, JsonNode cuerpo) =>
-        Cliente(s).PostAsync(ruta, new StringContent(cuerpo.ToJsonString(), Encoding.UTF8, "application/json")).Result.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+    public static string Post(Sesion s, string ruta, JsonNode cuerpo) => s.Api(ruta, cuerpo.ToJsonString());
 }
 
 public class DatosPersonalesTests

@@ -10,7 +10,7 @@ public class NominasTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Abrir("nóminas e irpf");
+        var p = s.Menu("nóminas e irpf");
         Assert.Contains("noviembre | 2024", p);
         Assert.Contains("marzo | 2025", p);
 
@@ -35,7 +35,7 @@ public class NominasTests
     {
         using var s = new Sesion();
         s.LoginA();
-        s.Abrir("nóminas e irpf");
+        s.Menu("nóminas e irpf");
         var p = s.Run("tab 2");
         var pdf = Pantalla.Visto(s.Run("tap " + Pantalla.Id(p, "Año 2025", 1)));
         Assert.Contains("Ejercicio: 2025", pdf);
@@ -47,7 +47,7 @@ public class NominasTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Abrir("partes de horas");
+        var p = s.Menu("partes de horas");
         Assert.Contains("alert: parte semanal", s.Run("tap " + Pantalla.Id(p, "SEMANAL", 1)));
         Assert.Contains("PARTE SEMANAL DE HORAS", Pantalla.Visto(s.Run("answer sí")));
 
@@ -61,7 +61,7 @@ public class NominasTests
     {
         using var s = new Sesion();
         s.LoginA();
-        var p = s.Abrir("justificante de demanda de empleo");
+        var p = s.Menu("justificante de demanda de empleo");
         var pdf = Pantalla.Visto(s.Run("tap " + Pantalla.Id(p, "<")));
         Assert.Contains("Laura Martin Navarro, con DNI/NIE 25471836A", pdf);
     }
@@ -72,14 +72,14 @@ public class NominasTests
         using var s = new Sesion();
         s.LoginA();
         Data.nominasDisponibles[0].ruta = s.Url + "/trabajadores/ficheros/nominas/1.pdf";
-        var p = s.Abrir("nóminas e irpf");
+        var p = s.Menu("nóminas e irpf");
         p = s.Run("tap " + Pantalla.Id(p, "noviembre | 2024", 1));
         Assert.Contains("alert: nóminas", p);
         Assert.Contains("no se ha podido descargar el fichero.", p);
 
         Data.datosPersonales.DNINIE = "00000000T";
         p = s.Run("answer vale");
-        p = s.Abrir("justificante de demanda de empleo");
+        p = s.Menu("justificante de demanda de empleo");
         p = s.Run("tap " + Pantalla.Id(p, "<"));
         Assert.Contains("no se ha podido descargar el fichero.", p);
         Assert.DoesNotContain("viewer:", p);

@@ -1,4 +1,6 @@
 // Test helper: the intranet server stand-in started in-process and the real app in the terminal platform, driven with the commands a user types.
+using System.Net.Http.Headers;
+using System.Text;
 using Melbenia.Server;
 using Microsoft.AspNetCore.Builder;
 using Xamarin.Forms.Platform.Terminal;
@@ -58,6 +60,22 @@ public sealed class Sesion : IDisposable
     public string LoginA() => Login("Branolia", null, "laura.martin@example.com", "Laura2024");
 
     public string LoginB() => Login("Calvodor", "Martorell", "jordi.puig@example.com", "Jordi2024");
+
+    /// <summary>Opens the side menu and taps the item with that title.</summary>
+    public string Menu(string titulo)
+    {
+        var fila = Run("menu").Split('\n').First(l => l.TrimEnd().EndsWith("| " + titulo)).Trim().Split('.')[0];
+        return Run("row MenuItemsListView " + fila);
+    }
+
+    /// <summary>A call to the server's API as another device (or the office) would make it: GET, or POST with a JSON body.</summary>
+    public string Api(string ruta, string json = null)
+    {
+        using var c = new HttpClient();
+        c.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.ASCII.GetBytes("API_USER:API_PASSWORD")));
+        var r = json == null ? c.GetAsync(Url + "/api/" + ruta).Result : c.PostAsync(Url + "/api/" + ruta, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+        return r.EnsureSuccessStatusCode().Content.ReadAsStringAsync().Result;
+    }
 
     /// <summary>The last code or password the server "sent" to that recipient.</summary>
     public static string Enviado(string destinatario) =>
