@@ -42,6 +42,7 @@ public class ContratosTests
         p = s.Run("tap btnClean", "pick monthPicker noviembre");
         Assert.Contains("LOGISTICA", p);
         Assert.DoesNotContain("INDUSTRIAS", p);
+        Assert.Contains("07-01-2025 - FIN OBRA", s.Run("pick monthPicker febrero"));
         Assert.Contains("INDUSTRIAS", s.Run("tap btnClean"));
     }
 

@@ -38,6 +38,7 @@ public class CursosPrlTests
 
         var pdf = Pantalla.Visto(s.Run("tap " + Pantalla.Id(p, "<ver el curso>")));
         Assert.Contains("PRL Riesgos generales en almacenes", pdf);
+        Assert.Contains("<ver el curso>", s.Pantalla);
         p = s.Run("back");
         Assert.Contains("<hacer el test>", s.Run("tap " + Pantalla.Id(p, "riesgos generales")));
     }

@@ -20,5 +20,10 @@ public class MutuasTests
         Assert.Contains("1. HOSPITAL CONCERTADO · URGENCIAS ZARAGOZA", pantalla);
         Assert.DoesNotContain("2. ", pantalla);
         Assert.Contains("launcher: tel:976400007", s.Run("tap listViewItems.1.1"));
+
+        s.Menu("cerrar sesión");
+        s.Run("answer sí");
+        s.Login("Calvodor", "Sant Boi", "nuria.soler@example.com", "Nuria2024");
+        Assert.Contains("1. HOSPITAL CONCERTADO · URGENCIAS BARCELONA", s.Menu("salud laboral") + s.Run("tab 3"));
     }
 }

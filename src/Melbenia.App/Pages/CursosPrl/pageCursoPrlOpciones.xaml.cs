@@ -145,6 +145,8 @@ namespace Melbenia.App.Pages.CursosPrl
                 {
                     _downloadPdf.OpenDownloadFile(isFile);
                 }
+
+                IsBusy = false;
             }
             catch(Exception)
             {

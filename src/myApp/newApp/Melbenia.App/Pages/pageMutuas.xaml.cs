@@ -131,6 +131,7 @@ namespace Melbenia.App.Pages
                 case "GRANOLLERS":
                 case "MARTORELL":
                 case "TARRAGONA":
+                case "SANT BOI":
                 case "SANTBOI":
                     return "CATALUNYAMPLEO";
                 case "BILBAO":
