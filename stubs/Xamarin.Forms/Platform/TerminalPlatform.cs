@@ -29,15 +29,28 @@ public class TerminalPlatform : IDisposable
         public override SynchronizationContext CreateCopy() => this;
     }
 
+    // The task scheduler of each action: what it queues (ContinueWith, StartNew) runs on the thread pool, as on the phone, and is pending until it ends.
+    sealed class Tasks(TerminalPlatform p) : TaskScheduler
+    {
+        protected override void QueueTask(Task t)
+        {
+            Interlocked.Increment(ref p._pending);
+            ThreadPool.UnsafeQueueUserWorkItem(_ => { try { TryExecuteTask(t); } finally { Interlocked.Increment(ref p._stamp); Interlocked.Decrement(ref p._pending); } }, null);
+        }
+        protected override bool TryExecuteTaskInline(Task t, bool queued) => TryExecuteTask(t);
+        protected override IEnumerable<Task> GetScheduledTasks() => [];
+    }
+
     public TerminalPlatform()
     {
         _current = this;
         _ui = new Thread(() =>
         {
             SynchronizationContext.SetSynchronizationContext(new Context(this));
+            var tasks = new Tasks(this);
             foreach (var a in _q.GetConsumingEnumerable())
             {
-                try { a(); }
+                try { var t = new Task(a); t.RunSynchronously(tasks); t.GetAwaiter().GetResult(); }
                 catch (Exception x)
                 {
                     var e = x is System.Reflection.TargetInvocationException or AggregateException ? x.GetBaseException() : x;
@@ -175,7 +188,8 @@ public class TerminalPlatform : IDisposable
 
     static bool Pick(Picker p, string a)
     {
-        int i = int.TryParse(a, out var n) ? n - 1 : p.Items.IndexOf(p.Items.FirstOrDefault(s => string.Equals(s, a, StringComparison.OrdinalIgnoreCase)));
+        int i = p.Items.ToList().FindIndex(s => string.Equals(s, a, StringComparison.OrdinalIgnoreCase));
+        if (i < 0 && int.TryParse(a, out var n)) i = n - 1;
         if (i < 0 || i >= p.Items.Count) return false;
         p.SelectedIndex = i;
         return true;
