@@ -43,16 +43,6 @@ namespace Melbenia.Terminal
         }
     }
 
-    public class PDFSaveService : IPDFSaveService
-    {
-        public string Save(MemoryStream memoryStream, string fileName)
-        {
-            var path = Path.Combine(new FileService().GetStorageFolderPath("Download"), fileName);
-            File.WriteAllBytes(path, memoryStream.ToArray());
-            return path;
-        }
-    }
-
     public class AndroidMethods : IAndroidMethods
     {
         public void CloseApp()

@@ -20,7 +20,6 @@ namespace Melbenia.Terminal
             Forms.Init();
             DependencyService.Register<IFileService, FileService>();
             DependencyService.Register<IFileViewerService, FileViewerService>();
-            DependencyService.Register<IPDFSaveService, PDFSaveService>();
             DependencyService.Register<IAndroidMethods, AndroidMethods>();
         }
     }

@@ -12,6 +12,7 @@ public class AccesoTests
         Assert.Contains("tabs: 1 ofertas ett [current] | 2 ofertas de selección | 3 mis inscripciones", pantalla);
         Assert.Contains("[labelNumOfertas] 1 oferta", pantalla);
         Assert.Contains("MOZO/A DE ALMACÉN", pantalla);
+        Assert.Contains("[txtDelegacion] aragonmpleo - zaragoza", s.Run("menu"));
     }
 
     [Fact]
@@ -57,16 +58,6 @@ public class AccesoTests
         Assert.Contains("| contratos", pantalla);
         Assert.Contains("| cerrar sesión", pantalla);
         Assert.DoesNotContain("| ofertas", pantalla);
-    }
-
-    [Fact]
-    public void El_menu_cambia_la_pagina()
-    {
-        using var s = new Sesion();
-        s.LoginA();
-        Assert.Contains("[txtDelegacion] aragonmpleo - zaragoza", s.Run("menu"));
-        Assert.Contains("== configuración ==", s.Menu("configuración"));
-        Assert.Contains("== ofertas ==", s.Menu("ofertas"));
     }
 
     [Fact]

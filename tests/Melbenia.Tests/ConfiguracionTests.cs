@@ -70,7 +70,6 @@ public class ConfiguracionTests
         s.LoginA();
         s.Menu("configuración");
         Assert.Contains("== ofertas ==", s.Run("link https://www.melbenia.com/trabajadores/ofertas"));
-        s.Run("link https://www.melbenia.com/empresas/contacto");
-        Assert.Contains("https://www.melbenia.com/empresas/contacto", Xamarin.Essentials.Launcher.Opened);
+        Assert.Contains("launcher: https://www.melbenia.com/empresas/contacto", s.Run("link https://www.melbenia.com/empresas/contacto"));
     }
 }

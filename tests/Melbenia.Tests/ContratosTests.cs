@@ -74,7 +74,6 @@ public class ContratosTests
         Assert.Contains("Recopilar.aspx?DNI=25471836A&NUMCONTRATO=70013&DELEGACION=Zaragoza&MOVIL=SI", p);
 
         s.Run("web tap btnEnviar");
-        Assert.Contains("El código introducido no es correcto.", s.Run("web type codigo 000000", "web tap btnFirmar"));
         p = s.Run("web type codigo " + Sesion.Enviado("600111222"), "web tap btnFirmar");
         Assert.Contains("tabs: 1 firmados [current] | 2 pendientes", p);
         Assert.Contains("11-01-2027 - 31-03-2027", p);

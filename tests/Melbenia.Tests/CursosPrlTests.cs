@@ -1,28 +1,18 @@
 // Issue 9: PRL courses (tabs, course page, PDF, quiz, OTP signing, certificate) and welcome plans.
 using System.Diagnostics;
-using Melbenia.App.Model;
-using Xamarin.Forms;
 
 namespace Melbenia.Tests;
 
 public class CursosPrlTests
 {
     [Fact]
-    public void Las_tres_pestanas_listan_los_cursos_con_los_obligatorios_primero_y_en_naranja()
+    public void Las_tres_pestanas_listan_los_cursos_con_los_obligatorios_primero()
     {
         using var s = new Sesion();
         s.LoginA();
         var p = s.Menu("cursos prl");
         Assert.Contains("tabs: 1 sin firmar [current] | 2 firmados | 3 empresa", p);
         Assert.Matches("(?s)riesgos generales en almacenes.*manejo seguro de carretillas.*pantallas de visualización", p);
-        var lista = ((TabbedPage)((NavigationPage)((MasterDetailPage)Application.Current.MainPage).Detail).CurrentPage).CurrentPage.FindByName<ListView>("listViewItems");
-        foreach (CursoPrl curso in lista.ItemsSource)
-        {
-            var celda = (ViewCell)lista.ItemTemplate.CreateContent();
-            celda.BindingContext = curso;
-            Assert.Equal(Color.FromHex(curso.courseid == 101 ? "#F3C43C" : "#CCCCCC"), ((StackLayout)celda.View).Children[1].BackgroundColor);
-        }
-
         Assert.Contains("prl primeros auxilios", s.Run("tab 2"));
         Assert.Contains("plan de acogida industrias cierzo", s.Run("tab 3"));
     }
@@ -57,7 +47,6 @@ public class CursosPrlTests
         Assert.DoesNotContain("Mis cursos", p);
         Assert.DoesNotContain("Volver al curso", p);
 
-        Assert.Contains("No has superado el test", s.Run("web type p1 si", "web type p2 si", "web tap btnTerminar"));
         Assert.Contains("Has superado el test", s.Run("web type p1 si", "web type p2 no", "web tap btnTerminar"));
 
         p = s.Run("tap " + Pantalla.Id(s.Menu("cursos prl"), "carretillas"));

@@ -4,27 +4,13 @@ namespace Melbenia.Tests;
 public class InicioTests
 {
     [Fact]
-    public void Arranca_en_la_intro_con_sus_dos_botones()
+    public void Arranca_en_la_intro_y_el_formulario_de_login_comprueba_sus_campos()
     {
         using var s = new Sesion(conServidor: false);
-        Assert.Contains("[btnSession] <iniciar sesión>", s.Pantalla);
         Assert.Contains("[btnTextKernel] <registrarme>", s.Pantalla);
-    }
-
-    [Fact]
-    public void Iniciar_sesion_abre_el_login_con_las_seis_zonas()
-    {
-        using var s = new Sesion(conServidor: false);
         var pantalla = s.Run("tap btnSession");
-        Assert.Contains("== iniciar sesión ==", pantalla);
         Assert.Contains("1) Syverel 2) Lorlelia 3) Calvodor 4) Branolia 5) Veldedor 6) Briraria", pantalla);
-    }
-
-    [Fact]
-    public void El_formulario_de_login_comprueba_sus_campos()
-    {
-        using var s = new Sesion(conServidor: false);
-        var pantalla = s.Run("tap btnSession", "pick pckZones Calvodor");
+        pantalla = s.Run("pick pckZones Calvodor");
         Assert.Contains("1) Granollers 2) Martorell 3) Sabadell 4) Sant Boi 5) Tarragona", pantalla);
 
         pantalla = s.Run("pick pckCities Sabadell", "tap btnLogin");

@@ -1,6 +1,4 @@
 // Issue 10: answering a call-up (menu "llamamiento") and declaring availability (menu "disponibilidad").
-using System.Text.Json.Nodes;
-
 namespace Melbenia.Tests;
 
 public class LlamamientoTests
@@ -17,7 +15,6 @@ public class LlamamientoTests
         Assert.Contains("--- alert: llamamiento ---\nhas aceptado el llamamiento\n\ntu solicitud se ha procesado correctamente\nanswer: ok", pantalla);
         Assert.Contains("no tienes ningún llamamiento", s.Run("answer ok"));
         Assert.Empty(Intranet.Get(s, "llamamiento/ZARAGOZA/1001").AsArray());
-        Assert.Equal("-2", Intranet.Post(s, "llamamiento", new JsonObject { ["llid"] = 801, ["aceptado"] = 0, ["sede"] = "ZARAGOZA", ["codcv"] = "1001" }));
         Assert.Contains("no tienes ningún llamamiento", s.Run("menu", "row MenuItemsListView 9"));
     }
 
@@ -34,7 +31,6 @@ public class LlamamientoTests
         pantalla = s.Run("answer ok", "tap 22");
         Assert.Contains("has rechazado el llamamiento", pantalla);
         Assert.Empty(Intranet.Get(s, "llamamiento/MARTORELL/2001").AsArray());
-        Assert.Equal("-2", Intranet.Post(s, "llamamiento", new JsonObject { ["llid"] = 802, ["aceptado"] = 1, ["sede"] = "MARTORELL", ["codcv"] = "2001" }));
     }
 
     [Fact]

@@ -1,5 +1,4 @@
 // Issue 8: payslips, IRPF certificates, timesheet templates and the job-seeker certificate.
-using Melbenia.App.Services;
 
 namespace Melbenia.Tests;
 
@@ -67,17 +66,16 @@ public class NominasTests
     }
 
     [Fact]
-    public void Una_descarga_que_el_servidor_no_encuentra_da_el_mensaje_de_error()
+    public void Una_descarga_sin_servidor_da_el_mensaje_de_error()
     {
         using var s = new Sesion();
         s.LoginA();
-        Data.nominasDisponibles[0].ruta = s.Url + "/trabajadores/ficheros/nominas/1.pdf";
+        s.Apagar();
         var p = s.Menu("nóminas e irpf");
         p = s.Run("tap " + Pantalla.Id(p, "noviembre | 2024", 1));
         Assert.Contains("alert: nóminas", p);
         Assert.Contains("no se ha podido descargar el fichero.", p);
 
-        Data.datosPersonales.DNINIE = "00000000T";
         p = s.Run("answer vale");
         p = s.Menu("justificante de demanda de empleo");
         p = s.Run("tap " + Pantalla.Id(p, "<"));

@@ -81,6 +81,9 @@ public sealed class Sesion : IDisposable
     public static string Enviado(string destinatario) =>
         Servidor.Outbox.Last(l => l.Contains(destinatario)).Split(' ').Last();
 
+    /// <summary>The server stops answering, as when the phone loses the intranet.</summary>
+    public void Apagar() => _servidor.StopAsync().Wait();
+
     public void Dispose()
     {
         _plataforma.Dispose();

@@ -27,7 +27,6 @@ public class Element : BindableObject
     internal Dictionary<string, object> _scope;
 
     public string ClassId { get; set; }
-    public string StyleId { get; set; }
 
     public Element Parent
     {
@@ -62,14 +61,12 @@ public class VisualElement : Element
     public static readonly BindableProperty HeightRequestProperty = BindableProperty.P<double>(nameof(HeightRequest), -1d);
     public static readonly BindableProperty WidthRequestProperty = BindableProperty.P<double>(nameof(WidthRequest), -1d);
     public static readonly BindableProperty BackgroundColorProperty = BindableProperty.P<Color>(nameof(BackgroundColor), Color.Default);
-    public static readonly BindableProperty OpacityProperty = BindableProperty.P<double>(nameof(Opacity), 1d);
 
     public bool IsVisible { get => (bool)GetValue(IsVisibleProperty); set => SetValue(IsVisibleProperty, value); }
     public bool IsEnabled { get => (bool)GetValue(IsEnabledProperty); set => SetValue(IsEnabledProperty, value); }
     public double HeightRequest { get => (double)GetValue(HeightRequestProperty); set => SetValue(HeightRequestProperty, value); }
     public double WidthRequest { get => (double)GetValue(WidthRequestProperty); set => SetValue(WidthRequestProperty, value); }
     public Color BackgroundColor { get => (Color)GetValue(BackgroundColorProperty); set => SetValue(BackgroundColorProperty, value); }
-    public double Opacity { get => (double)GetValue(OpacityProperty); set => SetValue(OpacityProperty, value); }
     public double MinimumWidthRequest { get; set; }
     public double Scale { get; set; } = 1;
     public bool InputTransparent { get; set; }
@@ -139,10 +136,7 @@ public class Grid : Layout<View>
 {
     public static readonly BindableProperty RowProperty = BindableProperty.P<int>("Row");
     public static readonly BindableProperty ColumnProperty = BindableProperty.P<int>("Column");
-    public static readonly BindableProperty RowSpanProperty = BindableProperty.P<int>("RowSpan", 1);
     public static readonly BindableProperty ColumnSpanProperty = BindableProperty.P<int>("ColumnSpan", 1);
-    public static void SetColumn(BindableObject bindable, int value) => bindable.SetValue(ColumnProperty, value);
-    public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
     public IList<RowDefinition> RowDefinitions { get; } = new List<RowDefinition>();
     public IList<ColumnDefinition> ColumnDefinitions { get; } = new List<ColumnDefinition>();
     public double RowSpacing { get; set; }
@@ -166,7 +160,6 @@ public class ScrollView : Layout
     View _content;
     public View Content { get => _content; set { _content = value; Adopt(value); } }
     public ScrollOrientation Orientation { get; set; }
-    public ScrollBarVisibility VerticalScrollBarVisibility { get; set; }
     internal override IEnumerable<Element> Kids => base.Kids.Append(_content);
 }
 
@@ -316,8 +309,6 @@ public class DatePicker : View
         (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)));
     public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
     public string Format { get; set; } = "d";
-    public DateTime MinimumDate { get; set; } = new(1900, 1, 1);
-    public DateTime MaximumDate { get; set; } = new(2100, 12, 31);
     public double FontSize { get; set; }
     public Color TextColor { get; set; }
     public event EventHandler<DateChangedEventArgs> DateSelected;

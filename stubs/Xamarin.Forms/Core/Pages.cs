@@ -70,12 +70,10 @@ public class NavigationPage : Page, INavigation
     public Color BarBackgroundColor { get; set; }
     public Color BarTextColor { get; set; }
     public Page CurrentPage => _stack.LastOrDefault();
-    public Page RootPage => _stack.FirstOrDefault();
     public IReadOnlyList<Page> NavigationStack => _stack.ToList();
     internal override IEnumerable<Element> Kids => base.Kids.Concat(_stack);
     internal override IEnumerable<Page> Shown => [CurrentPage];
 
-    public static void SetHasNavigationBar(BindableObject page, bool value) { }
     public static void SetBackButtonTitle(BindableObject page, string value) { }
 
     internal static INavigation For(Element e)
@@ -256,13 +254,11 @@ public class ListView : ItemsView<Cell>
     public bool HasUnevenRows { get; set; }
     public bool IsPullToRefreshEnabled { get; set; }
     public ICommand RefreshCommand { get; set; }
-    public int RowHeight { get; set; }
     object _header, _footer;
     public object Header { get => _header; set { _header = value; Adopt(value as Element); } }
     public object Footer { get => _footer; set { _footer = value; Adopt(value as Element); } }
     public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
     public event EventHandler<ItemTappedEventArgs> ItemTapped;
-    public event EventHandler Refreshing;
     internal override IEnumerable<Element> Kids => base.Kids.Append(_header as Element).Append(_footer as Element);
 
     int IndexOf(object item) => item == null ? -1 : Cells.FindIndex(c => Equals(c.BindingContext, item));
@@ -278,7 +274,6 @@ public class ListView : ItemsView<Cell>
     internal void Pull()
     {
         IsRefreshing = true;
-        Refreshing?.Invoke(this, EventArgs.Empty);
         if (RefreshCommand?.CanExecute(null) == true) RefreshCommand.Execute(null);
     }
 }

@@ -9,8 +9,8 @@ namespace Xamarin.Forms
         public Color(double r, double g, double b) : this(r, g, b, 1) { }
         public double R => r; public double G => g; public double B => b; public double A => a;
         public static Color Default => new(-1, -1, -1, -1);
-        public static readonly Color Transparent = new(1, 1, 1, 0), White = new(1, 1, 1), Black = new(0, 0, 0), Red = new(1, 0, 0),
-            Green = new(0, 128 / 255d, 0), Blue = new(0, 0, 1), Gray = new(128 / 255d, 128 / 255d, 128 / 255d), Yellow = new(1, 1, 0);
+        public static readonly Color White = new(1, 1, 1), Black = new(0, 0, 0), Red = new(1, 0, 0),
+            Green = new(0, 128 / 255d, 0), Gray = new(128 / 255d, 128 / 255d, 128 / 255d);
         public static Color FromRgb(int r, int g, int b) => new(r / 255d, g / 255d, b / 255d);
         public static Color FromHex(string hex)
         {
@@ -56,11 +56,9 @@ namespace Xamarin.Forms
     public enum SeparatorVisibility { Default, None }
     public enum ListViewSelectionMode { None, Single }
     public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
-    public enum ScrollBarVisibility { Default, Always, Never }
     public enum ToolbarItemOrder { Default, Primary, Secondary }
     public enum Aspect { AspectFit, AspectFill, Fill }
     public enum TableIntent { Menu, Settings, Form, Data }
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
 
     public class SelectedItemChangedEventArgs(object selectedItem, int selectedItemIndex) : EventArgs
     { public object SelectedItem => selectedItem; public int SelectedItemIndex => selectedItemIndex; }
@@ -95,12 +93,11 @@ namespace Xamarin.Forms
         static readonly Dictionary<Type, object> _made = new();
         public static void Register<T>() where T : class => Register<T, T>();
         public static void Register<T, TImpl>() where T : class where TImpl : class, T { lock (_made) { _types[typeof(T)] = typeof(TImpl); _made.Remove(typeof(T)); } }
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (_made)
             {
                 if (!_types.TryGetValue(typeof(T), out var t)) return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance) return (T)Activator.CreateInstance(t);
                 return (T)(_made.TryGetValue(typeof(T), out var o) ? o : _made[typeof(T)] = Activator.CreateInstance(t));
             }
         }

@@ -102,8 +102,6 @@ public class TerminalPlatform : IDisposable
         return Finish();
     }
 
-    public string Screen => Render();
-
     public void Dispose()
     {
         _q.CompleteAdding();

@@ -6,11 +6,6 @@ namespace FFImageLoading
     public static class ObjectExtensions { public static void TryDispose(this object obj) { try { (obj as IDisposable)?.Dispose(); } catch { } } }
 }
 
-namespace FFImageLoading.Cache
-{
-    public enum CacheType { All, Memory, Disk }
-}
-
 namespace FFImageLoading.Forms
 {
     public class CachedImage : View

@@ -201,13 +201,9 @@ class Loader(object root, bool top)
         switch (ns == X || ns == XF ? local : null)
         {
             case "Binding":
-            case "TemplateBinding":
-                var path = (string)Arg("Path");
-                if (local == "TemplateBinding" && path?.StartsWith("BindingContext.") == true) path = path[15..];
-                return new Binding(path, named.TryGetValue("Mode", out var md) ? Enum.Parse<BindingMode>((string)md) : BindingMode.Default,
+                return new Binding((string)Arg("Path"), named.TryGetValue("Mode", out var md) ? Enum.Parse<BindingMode>((string)md) : BindingMode.Default,
                     (IValueConverter)named.GetValueOrDefault("Converter"), named.GetValueOrDefault("ConverterParameter"), (string)named.GetValueOrDefault("StringFormat"), named.GetValueOrDefault("Source"));
             case "StaticResource":
-            case "DynamicResource":
                 var key = (string)Arg("Key");
                 if ((root as Application)?.Resources is { } own && own.TryGetValue(key, out var r1)) return r1;
                 if (Application.Current?.Resources is { } res && res.TryGetValue(key, out var r)) return r;
@@ -220,8 +216,6 @@ class Loader(object root, bool top)
                 return mem is FieldInfo f ? f.GetValue(null) : ((PropertyInfo)mem).GetValue(null);
             case "Reference":
                 return _scope.GetValueOrDefault((string)Arg("Name"));
-            case "Null":
-                return null;
             case "OnPlatform":
                 return named.TryGetValue(Device.Android, out var a) || named.TryGetValue("Default", out a) ? (a is string sa ? Conv(sa, target) : a) : Skip;
         }
