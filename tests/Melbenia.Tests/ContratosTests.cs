@@ -21,6 +21,7 @@ public class ContratosTests
         p = s.Run("back");
         Assert.DoesNotContain("alert", p);
         Assert.Contains("08-01-2027 - FIN INTERINIDAD", p);
+        Assert.Contains("03-11-2025 - 23-01-2026", s.Run("tab 1", "pick monthPicker diciembre"));
     }
 
     [Fact]

@@ -140,7 +140,7 @@ namespace Melbenia.App.Pages
                 if(month != null && !String.IsNullOrEmpty(month.ToString()))
                 {
                     int monthInt = monthPicker.SelectedIndex + 1;
-                    _contratosListSearch = _contratosListSearch.Where(x => (x.fInicio.Month == monthInt || x.fFin.Month == monthInt || (x.fInicio.Month < monthInt &&  x.fFin.Month > monthInt))).ToList();
+                    _contratosListSearch = _contratosListSearch.Where(x => (x.fInicio.Month == monthInt || x.fFin.Month == monthInt || (monthInt - x.fInicio.Month + 12) % 12 < (x.fFin.Year - x.fInicio.Year) * 12 + x.fFin.Month - x.fInicio.Month)).ToList();
                 }
                 listViewItems.ItemsSource = _contratosListSearch;
             }
