@@ -32,7 +32,7 @@ namespace Melbenia.App.Pages
         App app = Application.Current as App;
         readonly Melbenia.App.Services.IFileService _fileService = DependencyService.Get<Melbenia.App.Services.IFileService>();
         BindableProperty IsBusyProperty =
-            BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(pageCarretillero), false);
+            BindableProperty.Create(nameof(IsBusy), typeof(bool), typeof(pageAcreditacionesProfesionales), false);
 
         public bool IsBusy
         {
@@ -74,9 +74,10 @@ namespace Melbenia.App.Pages
             try
             {
                 _newAcreditacionProfesional.entidadEmisora = entryEntidadEmisora.Text;
-                _newAcreditacionProfesional.numeroHoras = string.IsNullOrEmpty(entryNumeroHoras.Text.ToString()) ? 0 : Convert.ToInt32(entryNumeroHoras.Text);
+                bool horasValidas = int.TryParse(string.IsNullOrEmpty(entryNumeroHoras.Text) ? "0" : entryNumeroHoras.Text, out int horas);
+                _newAcreditacionProfesional.numeroHoras = horas;
 
-                if (_newAcreditacionProfesional.IsValid)
+                if (_newAcreditacionProfesional.IsValid && horasValidas)
                 {
                     _fileName = "";
 
@@ -86,7 +87,7 @@ namespace Melbenia.App.Pages
                         var fileName = _file.FileName;
                         _fileName = fileName;
 
-                        _fileData = await _file.OpenReadAsync();
+                        using var fileData = _fileData = await _file.OpenReadAsync();
 
                         if (_fileData.Length > 0 && await IsFileValid())
                         {
@@ -133,6 +134,8 @@ namespace Melbenia.App.Pages
                             }
                             catch (Exception ex)
                             {
+                                lblError.IsVisible = false;
+                                IsBusy = false;
                                 await DisplayAlert(Resources_Acreditaciones_Profesionales.title, Resources_Carretillero.txtUploadError, AppResources.msgVale);
                                 return;
                             }

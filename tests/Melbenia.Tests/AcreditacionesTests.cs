@@ -38,6 +38,9 @@ public class AcreditacionesTests
         Assert.Contains("Solo se admiten ficheros PDF.", pantalla);
         pantalla = s.Run("answer Vale", "tap 12", "answer " + grande);
         Assert.Contains("El fichero es demasiado grande. El tamaño máximo es de 11 MB.", pantalla);
+        pantalla = s.Run("answer Vale", "type entryNumeroHoras 12.5", "tap 12");
+        Assert.Contains("No se ha podido completar la operación.", pantalla);
+        Assert.DoesNotContain("nube", pantalla);
         s.Run("answer Vale");
         Assert.Single(Intranet.Get(s, "acreditacionprofesional/ZARAGOZA/1001").AsArray());
     }
