@@ -69,8 +69,8 @@ namespace Melbenia.App.Pages
         {
             try
             {
-                using (var response = WebRequest.Create(pdfUrl)
-                    .GetResponse())
+                using (var response = await WebRequest.Create(pdfUrl)
+                    .GetResponseAsync())
                 {
                     return true;
                 }

@@ -62,7 +62,7 @@ namespace Melbenia.App.Pages
             try
             {
                 var request = WebRequest.Create(_url);
-                var response = request.GetResponse();
+                using var response = await request.GetResponseAsync();
                 ShowUrl();
             }
             catch (WebException ex)
@@ -92,7 +92,7 @@ namespace Melbenia.App.Pages
             try
             {
                 var request = WebRequest.Create(_url);
-                var response = request.GetResponse();
+                using var response = request.GetResponse();
                 return true;
             }
             catch (WebException e)

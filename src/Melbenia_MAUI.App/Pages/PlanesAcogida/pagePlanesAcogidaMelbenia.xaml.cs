@@ -17,7 +17,7 @@ namespace Melbenia.App.Pages.PlanesAcogida
         public string SelectedTabIcon => Resources_PlanesAcogida.iconPlanesAcogidaMelbenia;
 
 
-        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pagePlanesAcogida), false, BindingMode.OneWay, propertyChanged: null);
+        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pagePlanesAcogidaMelbenia), false, BindingMode.OneWay, propertyChanged: null);
         public bool IsBusy
         {
             get { return (bool)GetValue(IsBusyProperty); }
@@ -51,7 +51,7 @@ namespace Melbenia.App.Pages.PlanesAcogida
                 WebRequest request = WebRequest.Create(pdfUrl);
 
                 //Perform the request but catch if there is an exception
-                WebResponse response = request.GetResponse();
+                WebResponse response = await request.GetResponseAsync();
                 response.Close();
 
                 return true;

@@ -30,7 +30,7 @@ namespace Melbenia.App.Pages
         }
 
         BindableProperty IsBusyProperty =
-          BindableProperty.Create("IsBusy", typeof(bool), typeof(pageJustificanteDemandaEmpleo), false, BindingMode.TwoWay);
+          BindableProperty.Create("IsBusy", typeof(bool), typeof(pageJustificanteCovid), false, BindingMode.TwoWay);
 
         private readonly DownloadPdf _downloadPdf = new DownloadPdf();
         #endregion
@@ -46,7 +46,7 @@ namespace Melbenia.App.Pages
             InitializeComponent();
             BindingContext = this;
             _cvencriptado = Encrypt(datosPersonales.codcv.ToString(), _ky, _iv);
-            _urlJustificante = RestService.UrlServidor("https://intranet.melbenia.example/trabajadores/certCovid/CertificadoCovid.aspx?cv=") + _cvencriptado + "&del=" + app.sede;
+            _urlJustificante = RestService.UrlServidor("https://intranet.melbenia.example/trabajadores/certCovid/CertificadoCovid.aspx?cv=") + Uri.EscapeDataString(_cvencriptado) + "&del=" + app.sede;
             HideLoading();
         }
 
@@ -56,17 +56,17 @@ namespace Melbenia.App.Pages
             try
             {
                 string sEncrypted = prm_text_to_encrypt;
-                RijndaelManaged objrij = new RijndaelManaged();
+                using RijndaelManaged objrij = new RijndaelManaged();
                 objrij.Padding = PaddingMode.Zeros;
                 objrij.Mode = CipherMode.CBC;
                 objrij.KeySize = 256;
                 objrij.BlockSize = 128;
                 byte[] key = System.Text.Encoding.ASCII.GetBytes(prm_key);
                 byte[] IV = Encoding.ASCII.GetBytes(prm_iv);
-                ICryptoTransform objtransform = objrij.CreateEncryptor(key, IV);
+                using ICryptoTransform objtransform = objrij.CreateEncryptor(key, IV);
                 byte[] encrypted;
-                MemoryStream objmemorystream = new MemoryStream();
-                CryptoStream objcryptostream = new CryptoStream(objmemorystream, objtransform, CryptoStreamMode.Write);
+                using MemoryStream objmemorystream = new MemoryStream();
+                using CryptoStream objcryptostream = new CryptoStream(objmemorystream, objtransform, CryptoStreamMode.Write);
                 byte[] toEncrypt = Encoding.ASCII.GetBytes(sEncrypted);
                 objcryptostream.Write(toEncrypt, 0, toEncrypt.Length);
                 objcryptostream.FlushFinalBlock();
@@ -99,7 +99,7 @@ namespace Melbenia.App.Pages
             try
             {
                 var request = System.Net.WebRequest.Create(pdfUrl);
-                var response = request.GetResponse();
+                using var response = await request.GetResponseAsync();
                 return true;
             }
             catch (System.Net.WebException exRemote)
