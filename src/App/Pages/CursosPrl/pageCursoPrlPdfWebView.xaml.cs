@@ -19,7 +19,7 @@ namespace Melbenia.App.Pages.CursosPrl
             get { return (bool)GetValue(IsBusyProperty); }
             set { SetValue(IsBusyProperty, value); }
         }
-        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pagePdfWebView), default(bool), BindingMode.OneWay, null, null, null, null);
+        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pageCursoPrlPdfWebView), default(bool), BindingMode.OneWay, null, null, null, null);
         App app = Xamarin.Forms.Application.Current as App;
 
         #endregion
@@ -62,7 +62,7 @@ namespace Melbenia.App.Pages.CursosPrl
             try {
 
                 string iVal = pdfUrl.Substring(pdfUrl.LastIndexOf("=") + 1);
-                newURL = Services.RestService.UrlServidor("https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=") + app.email + "&PRLPass=" + app.pwd + "&id=" + iVal;
+                newURL = Services.RestService.UrlServidor("https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + iVal;
             }
             catch (Exception){}
 
@@ -74,6 +74,7 @@ namespace Melbenia.App.Pages.CursosPrl
         }
         private void webviewNavigated(object sender, WebNavigatedEventArgs e) 
         {
+            IsBusy = false;
         } 
         
         protected override bool OnBackButtonPressed()

@@ -19,7 +19,7 @@ namespace Melbenia.App.Pages
             }
         }
 
-        BindableProperty IsBusyProperty = BindableProperty.Create(propertyName: "IsBusy", returnType: typeof(bool), declaringType: typeof(pagePdfWebView), defaultValue: false, defaultBindingMode: BindingMode.TwoWay);
+        BindableProperty IsBusyProperty = BindableProperty.Create(propertyName: "IsBusy", returnType: typeof(bool), declaringType: typeof(pagePdfWebViewIos), defaultValue: false, defaultBindingMode: BindingMode.TwoWay);
 
         public pagePdfWebViewIos(string pdfUrl, string pageTitle)
         {
