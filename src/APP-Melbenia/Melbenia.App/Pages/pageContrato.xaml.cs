@@ -61,6 +61,7 @@ namespace Melbenia.App.Pages
             }
             else
             {
+                stackIndicator.IsVisible = false;
                 lblError.Text = "No se pudo descargar su archivo.";
                 lblError.IsVisible = true;
             }
@@ -71,7 +72,7 @@ namespace Melbenia.App.Pages
 
         private void CargarDatos()
         {
-            _ = Task.Run(async () =>
+            Device.BeginInvokeOnMainThread(async () =>
             {
                 await Task.Delay(100);
                 var fileExist = await CheckContratoFile();
