@@ -44,13 +44,12 @@ namespace Melbenia.App.Pages
                     var filename = file.FileName;
                     _fileName = filename;
 
-                    Stream fileData = await file.OpenReadAsync();
+                    using Stream fileData = await file.OpenReadAsync();
 
                     if (fileData.Length > 0)
                     {
                         var bytes = Utilities.ImageHelper.StreamToByteArray(fileData);
-                        var content = System.Text.Encoding.UTF8.GetString(bytes);
-                        File.WriteAllText(System.IO.Path.Combine(_fileService.GetStorageFolderPath("cache"), filename), content);
+                        File.WriteAllBytes(System.IO.Path.Combine(_fileService.GetStorageFolderPath("cache"), filename), bytes);
                         _fileData = new MemoryStream(bytes);
                     }
 
@@ -110,6 +109,8 @@ namespace Melbenia.App.Pages
             }
             catch (Exception)
             {
+                lblError.IsVisible = false;
+                IsBusy = false;
                 await DisplayAlert(Resources_Carretillero.titleCarretillero, Resources_Carretillero.txtUploadError, AppResources.msgVale);
             }
         }
