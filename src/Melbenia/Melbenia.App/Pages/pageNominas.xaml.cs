@@ -162,10 +162,10 @@ namespace Melbenia.App.Pages
 
             try
             {
-                monthPicker.Items.Clear();
+                monthPicker.ItemsSource = null;
                 monthPicker.ItemsSource = Data.mesesDelAno;
 
-                yearPicker.Items.Clear();
+                yearPicker.ItemsSource = null;
                 var yearsTemp = _nominasList.GroupBy(x => new { x.ano }).Select(y => y.First()).Distinct().ToList();
                 foreach (var itemYear in yearsTemp)
                 {
