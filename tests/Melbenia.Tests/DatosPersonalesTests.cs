@@ -24,6 +24,7 @@ public class DatosPersonalesTests
         s.Run("type 2.2.1 Lauri", "type 2.18.1 611222333", "type 2.20.1 Calle Mayor 1");
         Assert.Contains("1. España", s.Run("row 2 9", "type 1 esp"));
         s.Run("row listNacionalidades 1", "row 2 11", "row listSexos 1");
+        Assert.Contains("[2.24.1] = \"A Coruña\"", s.Run("row 2 24", "type 1 coru", "row listProvincias 1"));
         Assert.Contains("1. Huesca", s.Run("row 2 24", "type 1 hues"));
         s.Run("row listProvincias 1", "row 2 23", "type 1 ute", "row listMunicipios 1", "row 2 38", "row listBrutoAnual 10");
         var pantalla = s.Run("tap 1");

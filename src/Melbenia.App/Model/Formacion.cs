@@ -23,7 +23,7 @@ namespace Melbenia.App.Model
 
         public Formacion()
         {
-            Utilities.InitObject<Melbenia.App.Model.Formacion>.Init();
+            Utilities.InitObject<Melbenia.App.Model.Formacion>.Init(this);
         }
 
         public Formacion(Formacion item)

@@ -20,7 +20,7 @@ namespace Melbenia.App.Model
 
         public Idioma()
         {
-            Utilities.InitObject<Melbenia.App.Model.Idioma>.Init();
+            Utilities.InitObject<Melbenia.App.Model.Idioma>.Init(this);
         }
 
         public Idioma(Idioma item)

@@ -19,7 +19,7 @@ namespace Melbenia.App.Model
 
         public Informatica()
         {
-            Utilities.InitObject<Melbenia.App.Model.Informatica>.Init();
+            Utilities.InitObject<Melbenia.App.Model.Informatica>.Init(this);
         }
 
         public Informatica(Informatica item)

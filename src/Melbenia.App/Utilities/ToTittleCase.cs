@@ -29,7 +29,7 @@ namespace Melbenia.App.Utilities
                     split[0] = ToPascalCase(split[0]);
                 }
 
-                for (int i = 0; i < split.Length; i++)
+                for (int i = 1; i < split.Length; i++)
                 {
                     if (noTittleCase.Contains(split[i]))
                     {
@@ -66,7 +66,7 @@ namespace Melbenia.App.Utilities
             try
             {
                 var indiceGuion = str.IndexOf('-');
-                if (indiceGuion > 0 && str.Length > indiceGuion)
+                if (indiceGuion > 0 && str.Length > indiceGuion + 1)
                 {
                     var s = str.ToCharArray();
                     s[indiceGuion + 1] = char.ToUpper(str[indiceGuion + 1]);
@@ -74,7 +74,7 @@ namespace Melbenia.App.Utilities
                 }
 
                 var indiceBarra = str.IndexOf("/");
-                if (indiceBarra > 0 && str.Length > indiceBarra)
+                if (indiceBarra > 0 && str.Length > indiceBarra + 1)
                 {
                     var s = str.ToCharArray();
                     s[indiceBarra + 1] = char.ToUpper(str[indiceBarra + 1]);
@@ -82,7 +82,7 @@ namespace Melbenia.App.Utilities
                 }
 
                 var indiceAbreParentesis = str.IndexOf("(");
-                if (indiceAbreParentesis > 0 && str.Length > indiceAbreParentesis)
+                if (indiceAbreParentesis > 0 && str.Length > indiceAbreParentesis + 1)
                 {
                     var s = str.ToCharArray();
                     s[indiceAbreParentesis + 1] = char.ToUpper(str[indiceAbreParentesis + 1]);

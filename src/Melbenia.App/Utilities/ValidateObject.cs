@@ -129,17 +129,17 @@ namespace Melbenia.App.Utilities
 
                 //Validamos las propiedades que deben cumplir algún tipo de regla
                 //Se comprueba que el movil no tenga un formato erroneo
-                if (p.Name.Equals("movil") && !string.IsNullOrEmpty(value.ToString().Trim()))
+                if (p.Name.Equals("movil") && !string.IsNullOrEmpty(value?.ToString().Trim()))
                 {
                     IsValidMovil(value, listaErrores);
                 }
 
-                if (p.Name.Equals("telefono") && !string.IsNullOrEmpty(value.ToString().Trim()))
+                if (p.Name.Equals("telefono") && !string.IsNullOrEmpty(value?.ToString().Trim()))
                 {
                     IsValidTelefono(value, listaErrores);
                 }
 
-                if (p.Name.Equals("DNINIE") && !string.IsNullOrEmpty(value.ToString().Trim()))
+                if (p.Name.Equals("DNINIE") && !string.IsNullOrEmpty(value?.ToString().Trim()))
                 {
                     IsValidDNINIE(value, listaErrores);
                 }
@@ -149,12 +149,12 @@ namespace Melbenia.App.Utilities
                     IsValidFechaNacimiento(value, listaErrores);
                 }
 
-                if (p.Name.Equals("nSS") && !string.IsNullOrEmpty(value.ToString().Trim()))
+                if (p.Name.Equals("nSS") && !string.IsNullOrEmpty(value?.ToString().Trim()))
                 {
                     IsValidNSS(value, listaErrores);
                 }
 
-                if (p.Name.Equals("email") && !string.IsNullOrEmpty(value.ToString().Trim()))
+                if (p.Name.Equals("email") && !string.IsNullOrEmpty(value?.ToString().Trim()))
                 {
                     IsValidEmail(value, listaErrores);
                 }
@@ -205,7 +205,7 @@ namespace Melbenia.App.Utilities
                             }
                         case TypeCode.String:
                             {
-                                p.SetValue(_item, value.ToString().Trim());
+                                p.SetValue(_item, value?.ToString().Trim());
                                 break;
                             }
                         default:

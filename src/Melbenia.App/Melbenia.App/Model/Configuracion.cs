@@ -29,7 +29,7 @@ namespace Melbenia.App.Model
 
         public Configuracion()
         {
-            InitObject<Configuracion>.Init();
+            InitObject<Configuracion>.Init(this);
         }
 
         public Configuracion(Configuracion item)

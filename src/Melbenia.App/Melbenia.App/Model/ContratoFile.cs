@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace Melbenia.App.Model
 {
-    public class ContratoFile
+    public class ContratoFile : INotifyPropertyChanged
     {
         /* EVENT HANDLER */
         public event PropertyChangedEventHandler PropertyChanged;

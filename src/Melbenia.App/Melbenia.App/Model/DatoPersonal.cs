@@ -167,7 +167,7 @@ namespace Melbenia.App.Model
                     if (propiedad.PropertyType == typeof(String) && !propiedad.Name.ToLower().Equals("foto"))
                     {
                         string valor = (string)propiedad.GetValue(this);
-                        valor = valor.Trim().ToUpper();
+                        valor = valor?.Trim().ToUpper();
                         propiedad.SetValue(this, valor);
                     }
                 }
@@ -185,7 +185,7 @@ namespace Melbenia.App.Model
                     if (propiedad.PropertyType == typeof(String) && !propiedad.Name.ToLower().Equals("foto"))
                     {
                         string valor = (string)propiedad.GetValue(this);
-                        valor = valor.Trim();
+                        valor = valor?.Trim();
                         propiedad.SetValue(this, valor);
                     }
                 }
@@ -195,7 +195,7 @@ namespace Melbenia.App.Model
 
         public DatoPersonal()
         {
-            InitObject<DatoPersonal>.Init();
+            InitObject<DatoPersonal>.Init(this);
         }
 
         public int codcv

@@ -35,7 +35,7 @@ namespace Melbenia.App.Model
 
         public Experiencia()
         {
-            InitObject<Experiencia>.Init();
+            InitObject<Experiencia>.Init(this);
         }
 
         public Experiencia(Experiencia item)
