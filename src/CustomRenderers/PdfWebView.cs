@@ -8,11 +8,11 @@ namespace Melbenia.App.CustomRenderers
     {
         public string Uri
         {
-            get => GetValue(UriPropertyKey) as string;
-            set => SetValue(UriPropertyKey, value);
+            get => GetValue(UriProperty) as string;
+            set => SetValue(UriProperty, value);
         }
 
-        public BindableProperty UriPropertyKey =
+        public static readonly BindableProperty UriProperty =
             BindableProperty.Create("Uri", typeof(string), typeof(PdfWebView), default(string));
     }
 }

@@ -658,9 +658,9 @@ namespace Melbenia.App.Services
         public static async Task<int> LoadFirmarModelo145(string dni)
         {
             servicioWeb = new RestService();
-            datosPersonales.modelo145 = false;
             try
             {
+                datosPersonales.modelo145 = false;
                 var result = await servicioWeb.LoadFirmarModelo145(dni);
                 if (result > 0)
                     datosPersonales.modelo145 = true;

@@ -18,10 +18,11 @@ namespace Melbenia.App.Services
             {
                 result = -1;
                 await DisplayAlert(AppResources.msgError, AppResources.msgErrorGeneralExperiencia, AppResources.msgVale);
+                return;
             }
             if (result < 0)
             {
-                await DisplayAlert(AppResources.msgError, AppResources.msgBienGeneralGuardar, AppResources.msgTryAgain);
+                await DisplayAlert(AppResources.msgError, AppResources.msgErrorGeneralExperiencia, AppResources.msgTryAgain);
             }
         }
 
