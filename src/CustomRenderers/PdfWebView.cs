@@ -1,18 +1,20 @@
 using System;
-using System.IO;
 using Xamarin.Forms;
 
 namespace Melbenia.App.CustomRenderers
 {
     public class PdfWebView : WebView
     {
+        public static readonly BindableProperty UriProperty = BindableProperty.Create(
+            propertyName: "Uri",
+            returnType: typeof(string),
+            declaringType: typeof(PdfWebView),
+            defaultValue: default(string));
+
         public string Uri
         {
-            get => GetValue(UriProperty) as string;
-            set => SetValue(UriProperty, value);
+            get { return (string)GetValue(UriProperty); }
+            set { SetValue(UriProperty, value); }
         }
-
-        public static readonly BindableProperty UriProperty =
-            BindableProperty.Create("Uri", typeof(string), typeof(PdfWebView), default(string));
     }
 }
