@@ -38,7 +38,10 @@ public class LlamamientoTests
     {
         using var s = new Sesion();
         s.LoginA();
-        Assert.Contains("[switchDisponible] switch: on", s.Run("menu", "row MenuItemsListView 1"));
+        Environment.SetEnvironmentVariable("MELBENIA_SERVER", "http://127.0.0.1:9");
+        Assert.Contains("no podemos obtener tu disponibilidad del servidor.", s.Run("menu", "row MenuItemsListView 1"));
+        Environment.SetEnvironmentVariable("MELBENIA_SERVER", s.Url);
+        Assert.Contains("[switchDisponible] switch: on", s.Run("tap 7"));
         s.Run("toggle switchDisponible");
         Assert.Equal("0", Intranet.Get(s, "disponibilidad/ZARAGOZA/1001").ToString());
         s.Arrancar();

@@ -62,7 +62,7 @@ namespace Melbenia.App.Pages
 
 		void RetryGetDisponibilidad(object sender, EventArgs args)
 		{
-			if (_initSwitch == true)
+			if (stackError.IsVisible)
 				GetDisponibilidad();
 		}
 
