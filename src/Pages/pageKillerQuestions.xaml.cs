@@ -117,7 +117,7 @@ namespace Melbenia.App.Pages
             }
 
             List<KQRespuesta> killerQuestions = new List<KQRespuesta>();
-            foreach (KillerQuestion killer in Data.killerQuestionsDisponibles)
+            foreach (KillerQuestion killer in Data.killerQuestionsDisponibles ?? Enumerable.Empty<KillerQuestion>())
             {
                 KQRespuesta respuesta = new KQRespuesta();
                 respuesta.codPregunta = killer.codigo;
@@ -127,7 +127,7 @@ namespace Melbenia.App.Pages
                 killerQuestions.Add(respuesta);
             }
 
-            Result resultKQ = await Data.SaveKQRespuestas(killerQuestions, sedeDestino, ofertaCv.codCv.ToString());
+            Result resultKQ = ofertaCv.codCv > 0 && killerQuestions.Count > 0 ? await Data.SaveKQRespuestas(killerQuestions, sedeDestino, ofertaCv.codCv.ToString()) : new Result();
 
             if (resultKQ.code >= 0 && ofertaCv.codCv > 0)
             {

@@ -36,6 +36,10 @@ public class OfertasTests
         pantalla = s.Run("tap btnVolver", "tab 2", "row listViewItems 1");
         Assert.Contains("ADMINISTRATIVO/A CONTABLE", pantalla);
         Assert.Contains("24.000 €/anuales", pantalla);
+        Environment.SetEnvironmentVariable("MELBENIA_SERVER", "http://127.0.0.1:9");
+        pantalla = s.Run("tap btnInscribirse", "answer vale");
+        Environment.SetEnvironmentVariable("MELBENIA_SERVER", s.Url);
+        Assert.Contains("[btnInscribirse] <inscribirme>", pantalla);
     }
 
     [Fact]
@@ -54,6 +58,7 @@ public class OfertasTests
         s.LoginA();
         Assert.DoesNotContain("ADMINISTRATIVO/A CONTABLE", s.Run("tab 2"));
         Assert.Contains("ADMINISTRATIVO/A CONTABLE", s.Run("tab 3"));
+        Assert.Contains(Ok, s.Run("tab 2", "row listViewItems 1", "tap btnInscribirse"));
     }
 
     [Fact]

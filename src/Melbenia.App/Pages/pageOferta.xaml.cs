@@ -57,6 +57,8 @@ namespace Melbenia.App.Pages
 
                     await this.DisplayAlert(AppResources.msgError.ToLower(), Resources_Ofertas.msgErrorKillerQuestions.ToLower(), AppResources.msgVale.ToLower());
                     IsBusy = false;
+                    loadingIndicator.IsVisible = false;
+                    scrollOferta.IsVisible = true;
                 }
             }
             else

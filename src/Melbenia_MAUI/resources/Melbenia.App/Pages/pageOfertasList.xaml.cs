@@ -101,7 +101,7 @@ namespace Melbenia.App.Pages
                                                || c.puestoVacante.ToUpper().Contains(_searchterm.ToUpper())
                                                || c.delegacion.ToUpper().Contains(_searchterm.ToUpper())
                                                || c.tipo.ToUpper().Contains(_searchterm.ToUpper())
-                                               || c.inscrito.Equals(_searchterm.ToUpper())
+                                               || c.inscrito.ToString().ToUpper().Equals(_searchterm.ToUpper())
                                                || c.ubicacion.ToUpper().Contains(_searchterm.ToUpper())).OrderByDescending(item => item.delegacion)
                      .OrderByDescending(i => i.fecha)
                      .ToList();
@@ -110,7 +110,7 @@ namespace Melbenia.App.Pages
                                                || c.puestoVacante.ToUpper().Contains(_searchterm.ToUpper())
                                                || c.delegacion.ToUpper().Contains(_searchterm.ToUpper())
                                                || c.tipo.ToUpper().Contains(_searchterm.ToUpper())
-                                               || c.inscrito.Equals(_searchterm.ToUpper())
+                                               || c.inscrito.ToString().ToUpper().Equals(_searchterm.ToUpper())
                                                || c.ubicacion.ToUpper().Contains(_searchterm.ToUpper())).Count();
 
                 labelNumOfertas.Text = string.Format("{0} {1}", numOfertas, Resources.Resources_Ofertas.titleOfertas);
@@ -164,7 +164,7 @@ namespace Melbenia.App.Pages
 
             if (e.Value == true)
             {
-                _listadoOfertas = Services.Data.ofertasDisponibles.Where(c => c.inscrito.ToString().ToUpper().Equals("TRUE") == false).ToList();
+                _listadoOfertas = Services.Data.ofertasDisponibles.Where(c => c.inscrito.ToString().ToUpper().Equals("TRUE") == false && c.tipo.ToString().ToUpper().Equals(_tipo.ToUpper())).ToList();
             } else
             {
                 
@@ -192,7 +192,7 @@ namespace Melbenia.App.Pages
                     foreach (Oferta item in Services.Data.ofertasDisponibles)
                     {
 
-                        if (item.delegacion.ToUpper().Equals(itemDelegation) && item.inscrito == false)
+                        if (item.delegacion.ToUpper().Equals(itemDelegation) && item.inscrito == false && item.tipo.ToString().ToUpper().Equals(_tipo.ToUpper()))
                         {
                             _listadoOfertas.Add(item);
                         }
