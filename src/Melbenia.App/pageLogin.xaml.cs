@@ -533,10 +533,10 @@ namespace Melbenia.App
         {
             try
             {
-                txtMail.Text = txtMail.Text.Trim();
-                txtPassword.Text = txtPassword.Text.Trim();
-                txtPasswordRepeat.Text = txtPasswordRepeat.Text.Trim();
-                txtDNI.Text = txtDNI.Text.Trim();
+                txtMail.Text = txtMail.Text?.Trim();
+                txtPassword.Text = txtPassword.Text?.Trim();
+                txtPasswordRepeat.Text = txtPasswordRepeat.Text?.Trim();
+                txtDNI.Text = txtDNI.Text?.Trim();
             }
             catch { }
         }

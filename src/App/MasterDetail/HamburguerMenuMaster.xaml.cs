@@ -104,7 +104,7 @@ namespace Melbenia.App
                         $"No se pudo obtener la imagen en MediaFile, desdeCamara = {desdeCamara}");
                 }
 
-                var st = mediaFile.GetStreamWithImageRotatedForExternalStorage();
+                using var st = mediaFile.GetStreamWithImageRotatedForExternalStorage();
                 var b64 = string.Empty;
                 if (st.Length <= 0)
                 {
@@ -145,6 +145,7 @@ namespace Melbenia.App
         {
             if (!string.IsNullOrEmpty(base64Image))
             {
+                var fotoAnterior = Services.Data.datosPersonales.Foto;
                 Services.Data.datosPersonales.Foto = base64Image;
 
                 stackImage.IsVisible = false;
@@ -153,6 +154,11 @@ namespace Melbenia.App
                 int result = await Services.Data.SaveDatosPersonales(app.sede);
                 if (result < 0)
                 {
+                    Services.Data.datosPersonales.Foto = fotoAnterior;
+                    if (!string.IsNullOrEmpty(fotoAnterior))
+                        PhotoImage.Source = ImageHelper.Base64ToImageSource(fotoAnterior);
+                    else
+                        SetAvatarProfile();
                     stackIndicator.IsVisible = false;
                     stackImage.IsVisible = true;
                     await DisplayAlert(

@@ -88,7 +88,7 @@ namespace Melbenia.App.Pages
             //Convierto la cadena a mayúsculas
             var textoSinAcentos = palabraConTildes.ToUpper().Normalize(NormalizationForm.FormD);
             //Elimino los acentos
-            var regex = new Regex("[^a-zA-z0-9 ]+");
+            var regex = new Regex("[^a-zA-Z0-9 ]+");
             textoSinAcentos = regex.Replace(textoSinAcentos, "");
             return textoSinAcentos;
         }

@@ -76,7 +76,8 @@ namespace Melbenia.App
             _itemDeleted = null;
             _item.unSavedChanges = false;
 
-            Data.Etts.Add(String.Empty);
+            if (!Data.Etts.Contains(String.Empty))
+                Data.Etts.Add(String.Empty);
             pickerMotivos.ItemsSource = Data.MotivosSalida;
             pickerEtts.ItemsSource = Data.Etts;
             BindingContext = this;            

@@ -1158,7 +1158,7 @@ namespace Melbenia.App.Pages
             {
                 if (!string.IsNullOrEmpty(num) && Convert.ToInt32(num) > 0)
                 {
-                    int index = num.IndexOf("0000");
+                    int index = num.LastIndexOf("0000");
                     if (index > -1)
                     {
                         num = num.Substring(0, index + 1);

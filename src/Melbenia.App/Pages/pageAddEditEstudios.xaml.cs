@@ -70,7 +70,7 @@ namespace Melbenia.App
             {
                 _itemEdited = null;
                 _itemDeleted = null;
-                PropertyCopier<Formacion, Formacion>.Copy(_item, _itemOriginal);
+                PropertyCopier<Formacion, Formacion>.Copy(_itemOriginal, _item);
                 await Navigation.PopAsync();
             }
         }

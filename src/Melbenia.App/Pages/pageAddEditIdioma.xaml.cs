@@ -72,7 +72,7 @@ namespace Melbenia.App
             {
                 _itemEdited = null;
                 _itemDeleted = null;
-                PropertyCopier<Idioma, Idioma>.Copy(_item, _itemOriginal);
+                PropertyCopier<Idioma, Idioma>.Copy(_itemOriginal, _item);
                 await Navigation.PopAsync();
             }
         }

@@ -84,7 +84,7 @@ namespace Melbenia.App.Pages
         {
             string sinAcentos = palabraConTildes.ToUpper().Normalize(System.Text.NormalizationForm.FormD);
 
-            return Regex.Replace(sinAcentos, @"[^a-zA-z0-9 ]+", "");
+            return Regex.Replace(sinAcentos, @"[^a-zA-Z0-9 ]+", "");
         }
 
         void GetFilterList(string searchterm = null)

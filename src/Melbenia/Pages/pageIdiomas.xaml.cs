@@ -55,7 +55,7 @@ namespace Melbenia.App
         }
         async Task showAddEditPage(Idioma item)
         {
-            EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+            using EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
             pageAddEditIdioma pageAddEditIdioma = new pageAddEditIdioma(item);
             pageAddEditIdioma.Disappearing += (object sender2, EventArgs e2) =>
             {

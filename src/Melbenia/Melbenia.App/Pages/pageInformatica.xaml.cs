@@ -58,7 +58,7 @@ namespace Melbenia.App
         async Task showAddEditPage(Informatica item)
         {
 
-            EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
+            using EventWaitHandle waitHandle = new EventWaitHandle(false, EventResetMode.AutoReset);
             var pageAdd = new pageAddEditInformatica(item);
             pageAdd.Disappearing += (sender2, e2) => waitHandle.Set();
             await Navigation.PushAsync(pageAdd);

@@ -82,7 +82,8 @@ namespace Melbenia.App {
                         throw new Exception(log);
                     }
                 }
-                catch (Exception) {
+                catch (Exception ex) {
+                    log = ex.Message;
                     _errorLoading++;
                     if (_errorLoading < 2) {
                         LoadUserAllData();

@@ -70,7 +70,7 @@ namespace Melbenia.App
             {
                 _itemEdited = null;
                 _itemDeleted = null;
-                PropertyCopier<Informatica, Informatica>.Copy(_item, _itemOriginal);
+                PropertyCopier<Informatica, Informatica>.Copy(_itemOriginal, _item);
                 await Navigation.PopAsync();
             }
         }
