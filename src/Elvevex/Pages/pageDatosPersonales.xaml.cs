@@ -1020,7 +1020,7 @@ namespace Melbenia.App.Pages
         {
             var _value = property.GetValue(Services.Data.datosPersonales, null);
             Color _color = (isRequiredList.IndexOf(property.Name) >= 0) ? Color.Black : Color.Black;
-            if (!string.IsNullOrEmpty(_value.ToString()))
+            if (!string.IsNullOrEmpty(_value?.ToString()))
             {
                 return Color.Default;
             }
