@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace RssTest.Model
+namespace Melbenia.App.Model
 {
     public abstract class NotifyPropertyChangedBase : INotifyPropertyChanged
     {
