@@ -131,7 +131,7 @@ namespace Melbenia.App.Pages.CursosPrl
             return true;
         }
 
-        private async void brf()
+        private async void ConfirmCloseApp()
         {
             if (await DisplayAlert(AppResources.titleSalir.ToLower(), AppResources.msgSalirApp.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
             {

@@ -20,12 +20,12 @@ namespace Melbenia.App.Pages.PlanesAcogida
 		{
 			base.OnBackButtonPressed();
 
-			Device.BeginInvokeOnMainThread(() => bol());
+			Device.BeginInvokeOnMainThread(() => ConfirmCloseApp());
 
 			return true;
 		}
 
-		async void bol()
+		async void ConfirmCloseApp()
 		{
 			if (await DisplayAlert(AppResources.titleSalir.ToLower(), AppResources.msgSalirApp.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
 			{
