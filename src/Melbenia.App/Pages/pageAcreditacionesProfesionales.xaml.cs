@@ -102,11 +102,11 @@ namespace Melbenia.App.Pages
                                     lblError.Text = Resources_Carretillero.txtUploading.ToLower();
                                     lblError.IsVisible = true;
 
-                                    var _datosPersonales = new MultipartFormDataContent {
+                                    var form = new MultipartFormDataContent {
                                         {new StreamContent(_fileData), "\"file\"", $"\"{_fileName}\"" }
                                     };
 
-                                    int result = await Data.UploadFileAcreditacionProfesional(_datosPersonales, app.sede, app.idCV, _newAcreditacionProfesional);
+                                    int result = await Data.UploadFileAcreditacionProfesional(form, app.sede, app.idCV, _newAcreditacionProfesional);
 
                                     if (result >= 0)
                                     {

@@ -75,7 +75,7 @@ namespace Melbenia.App.Pages
         {
             companyPicker.ItemsSource = _distinctEmpresasNombreList; 
                 
-            List<int> monthAndYear = new List<int>();
+            List<int> years = new List<int>();
             try
             {
                 monthPicker.Items.Clear();
@@ -88,7 +88,7 @@ namespace Melbenia.App.Pages
                 .ToList();
                 foreach (var item in resultsInicio)
                 {
-                    monthAndYear.Add(item.fInicio.Year);
+                    years.Add(item.fInicio.Year);
                 }
                 List<Contrato> resultsFin = _contratosList
                 .GroupBy(x => new { x.fFin.Year })
@@ -100,10 +100,10 @@ namespace Melbenia.App.Pages
                     var c = resultsInicio.FirstOrDefault(x => x.fInicio.Year == item.fFin.Year);
                     if (c == null)
                     {
-                        monthAndYear.Add(item.fFin.Year);
+                        years.Add(item.fFin.Year);
                     }
                 }
-                yearPicker.ItemsSource = monthAndYear;
+                yearPicker.ItemsSource = years;
 
                 _distinctEmpresasNombreList = new System.Collections.ObjectModel.ObservableCollection<string>();
                 foreach (var item in _contratosList

@@ -36,18 +36,18 @@ namespace Melbenia.App.Pages
 
 			IsBusy = true;
 
-			var Disponibilidad = await Data.GetDisponibilidad(app.sede, app.idCV);
+			var disponibilidad = await Data.GetDisponibilidad(app.sede, app.idCV);
 
 			IsBusy = false;
 
-			if(Disponibilidad == 0)	//no disponible
+			if(disponibilidad == 0)	//no disponible
 			{
 				switchDisponible.IsToggled = false;
 
 				stackDisponibilidad.IsVisible = true;
 				_initSwitch = true;
 			}
-			else if(Disponibilidad == 1)	//disponible
+			else if(disponibilidad == 1)	//disponible
 			{
 				switchDisponible.IsToggled = true;
 

@@ -38,8 +38,8 @@ namespace Melbenia.App.Pages
         /// </summary>
         private void PhoneButton_Clicked(object sender, EventArgs e)
         {
-            var selectedItem = sender as Label;
-			Launcher.OpenAsync(new Uri("tel:" + selectedItem.Text));
+            var tapLabel = sender as Label;
+			Launcher.OpenAsync(new Uri("tel:" + tapLabel.Text));
 		}
 	}
 }

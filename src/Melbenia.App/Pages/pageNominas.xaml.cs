@@ -143,11 +143,11 @@ namespace Melbenia.App.Pages
             else
             {
                 var mimeType = nominaFile.FileName;
-                var url = await _downloadPdf.SaveFile(nominaFile.ruta, mimeType);
-                if (string.IsNullOrEmpty(url))
+                var localPath = await _downloadPdf.SaveFile(nominaFile.ruta, mimeType);
+                if (string.IsNullOrEmpty(localPath))
                     await DisplayAlert(Resources_Nominas.titleNominas.ToLower(), Resources_Contratos.msgErrorDownloadFail.ToLower(), AppResources.msgVale.ToLower());
                 else
-                    _downloadPdf.OpenDownloadFile(url);
+                    _downloadPdf.OpenDownloadFile(localPath);
             }
 
             lblError.IsVisible = false;

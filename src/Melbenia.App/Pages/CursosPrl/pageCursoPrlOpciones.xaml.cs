@@ -139,11 +139,11 @@ namespace Melbenia.App.Pages.CursosPrl
                 string urlPdf = Services.RestService.UrlServidor("https://intranet.example/moodle/pluginfile_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + pid;
 
                 string file_name = "cursoPrl.pdf";
-                var isFile = await _downloadPdf.SaveFile(urlPdf, file_name);
+                var filePath = await _downloadPdf.SaveFile(urlPdf, file_name);
 
-                if (!string.IsNullOrEmpty(isFile))
+                if (!string.IsNullOrEmpty(filePath))
                 {
-                    _downloadPdf.OpenDownloadFile(isFile);
+                    _downloadPdf.OpenDownloadFile(filePath);
                 }
 
                 IsBusy = false;

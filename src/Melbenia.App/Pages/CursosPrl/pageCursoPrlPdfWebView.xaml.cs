@@ -61,8 +61,8 @@ namespace Melbenia.App.Pages.CursosPrl
 
             try {
 
-                string iVal = pdfUrl.Substring(pdfUrl.LastIndexOf("=") + 1);
-                newURL = Services.RestService.UrlServidor("https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + iVal;
+                string pid = pdfUrl.Substring(pdfUrl.LastIndexOf("=") + 1);
+                newURL = Services.RestService.UrlServidor("https://intranet.training-portal.example/moodle/pluginfile_app.php?PRLUser=") + Uri.EscapeDataString(app.email ?? "") + "&PRLPass=" + Uri.EscapeDataString(app.pwd ?? "") + "&id=" + pid;
             }
             catch (Exception){}
 

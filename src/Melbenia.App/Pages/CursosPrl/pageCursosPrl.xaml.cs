@@ -104,9 +104,9 @@ namespace Melbenia.App.Pages.CursosPrl
         {
             try
             {
-                var pagesSelecion = Children.Count;
+                var childrenCount = Children.Count;
                 //retiro todosl os tabs
-                for (int i = 0; i < pagesSelecion; i++)
+                for (int i = 0; i < childrenCount; i++)
                 {
                     Children.RemoveAt(0);
                 }

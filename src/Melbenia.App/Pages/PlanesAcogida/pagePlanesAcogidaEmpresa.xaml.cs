@@ -95,8 +95,8 @@ namespace Melbenia.App.Pages.PlanesAcogida
 
         private async void GoButton_Clicked(object sender, EventArgs e)
         {
-            var messageToSend = (sender as Button).CommandParameter as CursoPrl;
-            await Navigation.PushAsync(new pageCursoPrlOpciones(messageToSend));
+            var cursoPrl = (sender as Button).CommandParameter as CursoPrl;
+            await Navigation.PushAsync(new pageCursoPrlOpciones(cursoPrl));
         }
     }
 }
