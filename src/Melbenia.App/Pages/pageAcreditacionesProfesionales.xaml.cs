@@ -84,8 +84,7 @@ namespace Melbenia.App.Pages
                     var _file = await FilePicker.PickAsync();
                     if (_file != null)
                     {
-                        var fileName = _file.FileName;
-                        _fileName = fileName;
+                        _fileName = _file.FileName;
 
                         using var fileData = _fileData = await _file.OpenReadAsync();
 
@@ -177,10 +176,8 @@ namespace Melbenia.App.Pages
 
         async System.Threading.Tasks.Task<bool> IsFileValid()
         {
-            string filename = _fileName;
-
-            if (Path.GetExtension(filename).ToLower() != ".pdf" && Path.GetExtension(filename).ToLower() != ".jpg"
-                    && Path.GetExtension(filename).ToLower() != ".png")
+            if (Path.GetExtension(_fileName).ToLower() != ".pdf" && Path.GetExtension(_fileName).ToLower() != ".jpg"
+                    && Path.GetExtension(_fileName).ToLower() != ".png")
             {
                 await DisplayAlert(Resources_Acreditaciones_Profesionales.title, Resources_Carretillero.errorPdfOnly, AppResources.msgVale);
                 return false;

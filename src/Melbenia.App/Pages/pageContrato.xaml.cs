@@ -59,9 +59,7 @@ namespace Melbenia.App.Pages
             }
             else
             {
-                string rola = itemSelected.FileName;
-
-                var ruta = await _downloadPdf.SaveFile(itemSelected.ruta, rola);
+                var ruta = await _downloadPdf.SaveFile(itemSelected.ruta, itemSelected.FileName);
 
                 if (String.IsNullOrEmpty(ruta))
                 {

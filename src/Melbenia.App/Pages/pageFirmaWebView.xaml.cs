@@ -49,7 +49,7 @@ namespace Melbenia.App.Pages
         {
             try
             {
-                using HttpWebResponse res = (HttpWebResponse)await WebRequest.Create(_url).GetResponseAsync();
+                using var res = await WebRequest.Create(_url).GetResponseAsync();
                 ShowUrl();
             }
             catch (WebException ex)
@@ -79,7 +79,7 @@ namespace Melbenia.App.Pages
         {
             try
             {
-                using HttpWebResponse res = (HttpWebResponse)WebRequest.Create(_url).GetResponse();
+                using var res = WebRequest.Create(_url).GetResponse();
                 return true;
             }
             catch (WebException ex)

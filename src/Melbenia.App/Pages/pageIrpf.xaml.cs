@@ -101,8 +101,7 @@ namespace Melbenia.App.Pages
             Irpf item = (sender as Button).CommandParameter as Irpf;
             if (item != null && !String.IsNullOrWhiteSpace(item.ruta))
             {
-                string NameFile = item.FileName;
-                string localPath = await _downloadPdf.SaveFile(item.ruta,NameFile);
+                string localPath = await _downloadPdf.SaveFile(item.ruta, item.FileName);
 
                 if (String.IsNullOrEmpty(localPath))
                 {

@@ -142,8 +142,7 @@ namespace Melbenia.App.Pages
             }
             else
             {
-                var mimeType = nominaFile.FileName;
-                var localPath = await _downloadPdf.SaveFile(nominaFile.ruta, mimeType);
+                var localPath = await _downloadPdf.SaveFile(nominaFile.ruta, nominaFile.FileName);
                 if (string.IsNullOrEmpty(localPath))
                     await DisplayAlert(Resources_Nominas.titleNominas.ToLower(), Resources_Contratos.msgErrorDownloadFail.ToLower(), AppResources.msgVale.ToLower());
                 else

@@ -74,8 +74,6 @@ namespace Melbenia.App.Pages
             }
             catch (Exception error)
             {
-                var excepcion = error;
-
                 await DisplayAlert(
                 Resources.AppResources.msgError.ToLower(),
                 Resources.Resources_Contratos.msgErrorDownloadFail.ToLower(),
