@@ -36,7 +36,7 @@ namespace Melbenia.App.Pages
             {
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                BackgroundColor = new Color(1, 1, 1, 1)
+                BackgroundColor = Color.White
             };
 
             stackIndicator = new StackLayout
@@ -98,7 +98,7 @@ namespace Melbenia.App.Pages
             {
                 Text = "haz clic en aceptar y realizaremos tu contrato en:",
                 FontSize = 18,
-                TextColor = new Color(0, 0, 0, 1)
+                TextColor = Color.Black
             });
             stackLayoutSiLlamamiento.Children.Add(CreateDetailRow("empresa:", "empresa", true, new Thickness(10, 5)));
             stackLayoutSiLlamamiento.Children.Add(CreateDetailRow("fecha alta:", "alta", false, new Thickness(10, 5)));
@@ -126,14 +126,14 @@ namespace Melbenia.App.Pages
             {
                 Text = "rechazar",
                 VerticalOptions = LayoutOptions.Center,
-                TextColor = new Color(1, 1, 1, 1),
+                TextColor = Color.White,
                 Padding = new Thickness(10, 0, 0, 0),
                 FontSize = 16
             });
             rechazarIconButton = new IconButton
             {
                 Text = GetResource<string>("IconDelete"),
-                TextColor = new Color(1, 1, 1, 1),
+                TextColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Button)),
                 BackgroundColor = Color.Red,
                 WidthRequest = 40,
@@ -156,14 +156,14 @@ namespace Melbenia.App.Pages
             {
                 Text = "aceptar",
                 VerticalOptions = LayoutOptions.Center,
-                TextColor = new Color(1, 1, 1, 1),
+                TextColor = Color.White,
                 Padding = new Thickness(10, 0, 0, 0),
                 FontSize = 16
             });
             aceptarIconButton = new IconButton
             {
                 Text = GetResource<string>("IconCheck"),
-                TextColor = new Color(1, 1, 1, 1),
+                TextColor = Color.White,
                 FontSize = Device.GetNamedSize(NamedSize.Default, typeof(Button)),
                 BackgroundColor = Color.Green,
                 WidthRequest = 40,

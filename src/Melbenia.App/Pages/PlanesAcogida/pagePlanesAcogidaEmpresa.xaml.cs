@@ -74,7 +74,7 @@ namespace Melbenia.App.Pages.PlanesAcogida
             {
                 if (Data.cursosPrlDisponibles != null && Data.cursosPrlDisponibles.Count > 0)
                 {
-                    _cursosPrlList = Data.cursosPrlDisponibles.Where(c => c.tipo == 4).ToList();
+                    _cursosPrlList = Data.cursosPrlDisponibles.Where(c => c.tipo == (int)Constantes.TipoCursosPrl.Empresas).ToList();
                 }
 
                 if (_cursosPrlList != null && _cursosPrlList.Count > 0)
