@@ -199,7 +199,7 @@ namespace Melbenia.App.Pages
 
                 if (yearText != null && !string.IsNullOrEmpty(yearText.ToString()))
                 {
-                    _nominasListSearch = _nominasListSearch.Where(x => x.ano.ToString().Equals(yearText.ToString()) || x.ano.ToString().Equals(yearText.ToString())).ToList();
+                    _nominasListSearch = _nominasListSearch.Where(x => x.ano.ToString().Equals(yearText.ToString())).ToList();
                 }
 
                 if (monthText != null && !string.IsNullOrEmpty(monthText.ToString()))

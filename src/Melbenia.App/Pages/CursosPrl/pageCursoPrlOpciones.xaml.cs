@@ -190,7 +190,7 @@ namespace Melbenia.App.Pages.CursosPrl
                                        Resources.Resources_Contratos.msgErrorDownloadFail.ToLower(),
                                        Resources.AppResources.msgVale.ToLower());
                 }
-                else if (!String.IsNullOrEmpty(filePath) && !String.IsNullOrEmpty(filePath))
+                else if (!String.IsNullOrEmpty(filePath))
                 {
                     var resp = await DisplayAlert(Resources.Resources_CursosPrl.btnDownloadFirma,
                                                   Resources.Resources_Contratos.msgAskToOpen,
