@@ -142,12 +142,11 @@ namespace Melbenia.App.Pages
             }
             else
             {
-                var mimeType = nominaFile.FileName;
-                var url = await _downloadPdf.SaveFile(nominaFile.ruta, mimeType);
-                if (string.IsNullOrEmpty(url))
+                var localPath = await _downloadPdf.SaveFile(nominaFile.ruta, nominaFile.FileName);
+                if (string.IsNullOrEmpty(localPath))
                     await DisplayAlert(Resources_Nominas.titleNominas.ToLower(), Resources_Contratos.msgErrorDownloadFail.ToLower(), AppResources.msgVale.ToLower());
                 else
-                    _downloadPdf.OpenDownloadFile(url);
+                    _downloadPdf.OpenDownloadFile(localPath);
             }
 
             lblError.IsVisible = false;
@@ -200,7 +199,7 @@ namespace Melbenia.App.Pages
 
                 if (yearText != null && !string.IsNullOrEmpty(yearText.ToString()))
                 {
-                    _nominasListSearch = _nominasListSearch.Where(x => x.ano.ToString().Equals(yearText.ToString()) || x.ano.ToString().Equals(yearText.ToString())).ToList();
+                    _nominasListSearch = _nominasListSearch.Where(x => x.ano.ToString().Equals(yearText.ToString())).ToList();
                 }
 
                 if (monthText != null && !string.IsNullOrEmpty(monthText.ToString()))

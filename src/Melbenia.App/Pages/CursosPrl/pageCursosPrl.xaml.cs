@@ -104,9 +104,9 @@ namespace Melbenia.App.Pages.CursosPrl
         {
             try
             {
-                var pagesSelecion = Children.Count;
+                var childrenCount = Children.Count;
                 //retiro todosl os tabs
-                for (int i = 0; i < pagesSelecion; i++)
+                for (int i = 0; i < childrenCount; i++)
                 {
                     Children.RemoveAt(0);
                 }
@@ -131,7 +131,7 @@ namespace Melbenia.App.Pages.CursosPrl
             return true;
         }
 
-        private async void brf()
+        private async void ConfirmCloseApp()
         {
             if (await DisplayAlert(AppResources.titleSalir.ToLower(), AppResources.msgSalirApp.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
             {

@@ -74,7 +74,7 @@ namespace Melbenia.App.Pages.PlanesAcogida
             {
                 if (Data.cursosPrlDisponibles != null && Data.cursosPrlDisponibles.Count > 0)
                 {
-                    _cursosPrlList = Data.cursosPrlDisponibles.Where(c => c.tipo == 4).ToList();
+                    _cursosPrlList = Data.cursosPrlDisponibles.Where(c => c.tipo == (int)Constantes.TipoCursosPrl.Empresas).ToList();
                 }
 
                 if (_cursosPrlList != null && _cursosPrlList.Count > 0)
@@ -95,8 +95,8 @@ namespace Melbenia.App.Pages.PlanesAcogida
 
         private async void GoButton_Clicked(object sender, EventArgs e)
         {
-            var messageToSend = (sender as Button).CommandParameter as CursoPrl;
-            await Navigation.PushAsync(new pageCursoPrlOpciones(messageToSend));
+            var cursoPrl = (sender as Button).CommandParameter as CursoPrl;
+            await Navigation.PushAsync(new pageCursoPrlOpciones(cursoPrl));
         }
     }
 }
