@@ -73,7 +73,7 @@ namespace Melbenia.App.Services
             get { return _portApiServer; }
         }
 
-        private const int _timeoutSeconds = 20000;
+        private const int _timeoutMilliseconds = 20000;
 
         private readonly HttpClient client = new HttpClient();
         private string urlBase = UrlServidor(urlApiServer + ":" + portApiServer + "/api/");
@@ -94,7 +94,7 @@ namespace Melbenia.App.Services
 
         public RestService()
         {
-            client.Timeout = TimeSpan.FromMilliseconds(_timeoutSeconds);
+            client.Timeout = TimeSpan.FromMilliseconds(_timeoutMilliseconds);
             client.BaseAddress = new Uri(urlBase);
 
             client.DefaultRequestHeaders.Accept.Clear();
