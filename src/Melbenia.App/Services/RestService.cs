@@ -987,8 +987,7 @@ namespace Melbenia.App.Services
 
                 if (response.IsSuccessStatusCode)
                 {
-                    int r = JsonConvert.DeserializeObject<int>(await response.Content.ReadAsStringAsync());
-                    return Convert.ToInt32(r);
+                    return JsonConvert.DeserializeObject<int>(await response.Content.ReadAsStringAsync());
                 }
                 else
                 {
@@ -1005,7 +1004,6 @@ namespace Melbenia.App.Services
         {
             try
             {
-                var AcreditacionProfesionalSerializeObject = JsonConvert.SerializeObject(newAcreditacionProfesional, Newtonsoft.Json.Formatting.None);
                 content.Add(new StringContent(newAcreditacionProfesional.tipo), "tipo");
                 content.Add(new StringContent(newAcreditacionProfesional.documento.ToString() ?? "documento"), "documento");
                 content.Add(new StringContent(newAcreditacionProfesional.fecha ?? DateTime.Now.ToString()), "fecha");
