@@ -23,7 +23,7 @@ namespace Melbenia.App.Utilities
                         color = "#F3C43C";
                   
 
-                if ((curso != null && curso.aprobado == true && curso.firmado == false) || (curso?.tipo == 4 && curso.aprobado == false))
+                if ((curso != null && curso.aprobado == true && curso.firmado == false) || (curso?.tipo == (int)Helpers.Constantes.TipoCursosPrl.Empresas && curso.aprobado == false))
                     color = "#FF0000";
             }
             catch (Exception e)
