@@ -9,7 +9,7 @@ namespace Melbenia.App.Utilities
         {
             try
             {
-                if (s == null || string.IsNullOrEmpty(s.ToString())) return s;
+                if (s == null || string.IsNullOrEmpty(s)) return s;
                 //Dividimos la cadena en palabras
                 var split = s.ToUpper().Split(' ');
 
