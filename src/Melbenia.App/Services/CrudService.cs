@@ -7,9 +7,9 @@ using Xamarin.Forms;
 
 namespace Melbenia.App.Services
 {
-    public class CrudService<TObject, ObservableCollection> 
+    public class CrudService<TObject, TCollection> 
     where TObject : class
-    where ObservableCollection : ObservableCollection<TObject>
+    where TCollection : ObservableCollection<TObject>
     {
         public static TObject GetItemFromList(TObject myItem, ObservableCollection<TObject> list, string propertyName)
         {
