@@ -1,4 +1,4 @@
-// Issue 3: logging in, forgotten password, RGPD consents, closed office, menu, logout and restart, against the server.
+// Logging in, forgotten password, RGPD consents, closed office, menu, logout and restart, against the server.
 
 namespace Melbenia.Tests;
 

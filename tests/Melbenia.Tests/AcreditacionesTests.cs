@@ -1,4 +1,4 @@
-// Issue 10: uploading a professional accreditation (menu "acreditaciones profesionales") and the form's checks.
+// Uploading a professional accreditation (menu "acreditaciones profesionales") and the form's checks.
 namespace Melbenia.Tests;
 
 public class AcreditacionesTests

@@ -1,4 +1,4 @@
-// Issue 11: settings (password, email), deleting the account, web registration and app links.
+// Settings (password, email), deleting the account, web registration and app links.
 namespace Melbenia.Tests;
 
 public class ConfiguracionTests

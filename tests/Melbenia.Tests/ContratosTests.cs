@@ -1,4 +1,4 @@
-// Issue 7: contracts (Modelo 145 first, lists with filters, detail and file download, OTP signing).
+// Contracts (Modelo 145 first, lists with filters, detail and file download, OTP signing).
 using System.Text;
 using System.Text.RegularExpressions;
 

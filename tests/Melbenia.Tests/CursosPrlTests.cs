@@ -1,4 +1,4 @@
-// Issue 9: PRL courses (tabs, course page, PDF, quiz, OTP signing, certificate) and welcome plans.
+// PRL courses (tabs, course page, PDF, quiz, OTP signing, certificate) and welcome plans.
 using System.Diagnostics;
 
 namespace Melbenia.Tests;

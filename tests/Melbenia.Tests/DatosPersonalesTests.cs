@@ -1,4 +1,4 @@
-// Issue 5: personal data, driving licences, the menu's unsaved-changes guard and the profile photo.
+// Personal data, driving licences, the menu's unsaved-changes guard and the profile photo.
 using System.Text.Json.Nodes;
 
 namespace Melbenia.Tests;

@@ -1,4 +1,4 @@
-// Issue 6: work experience (menu "experiencia"): own jobs, the jobs done with Melbenia, the form's checks and a save that fails.
+// Work experience (menu "experiencia"): own jobs, the jobs done with Melbenia, the form's checks and a save that fails.
 namespace Melbenia.Tests;
 
 public class ExperienciaTests

@@ -1,4 +1,4 @@
-// Issue 6: studies, languages and IT skills (menu "formación"), their forms' checks and a save that fails.
+// Studies, languages and IT skills (menu "formación"), their forms' checks and a save that fails.
 namespace Melbenia.Tests;
 
 static class Iconos

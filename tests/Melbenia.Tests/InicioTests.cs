@@ -1,4 +1,4 @@
-// Issue 2: the app starts at its first screens; the login form's own checks (no server needed).
+// The app starts at its first screens; the login form's own checks (no server needed).
 namespace Melbenia.Tests;
 
 public class InicioTests

@@ -1,4 +1,4 @@
-// Issue 10: answering a call-up (menu "llamamiento") and declaring availability (menu "disponibilidad").
+// Answering a call-up (menu "llamamiento") and declaring availability (menu "disponibilidad").
 namespace Melbenia.Tests;
 
 public class LlamamientoTests

@@ -1,4 +1,4 @@
-// Issue 10: the health centres of the candidate's office (menu "salud laboral") and calling them.
+// The health centres of the candidate's office (menu "salud laboral") and calling them.
 namespace Melbenia.Tests;
 
 public class MutuasTests

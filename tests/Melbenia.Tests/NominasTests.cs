@@ -1,4 +1,4 @@
-// Issue 8: payslips, IRPF certificates, timesheet templates and the job-seeker certificate.
+// Payslips, IRPF certificates, timesheet templates and the job-seeker certificate.
 
 namespace Melbenia.Tests;
 

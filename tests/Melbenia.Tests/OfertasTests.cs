@@ -1,4 +1,4 @@
-// Issues 3 and 4: browsing the offers, an offer's detail, applying with killer questions, my applications.
+// Browsing the offers, an offer's detail, applying with killer questions, my applications.
 namespace Melbenia.Tests;
 
 public class OfertasTests
