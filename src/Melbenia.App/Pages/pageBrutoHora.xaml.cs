@@ -16,10 +16,10 @@ namespace Melbenia.App.Pages
         public pageBrutoHora ()
         {
 			InitializeComponent ();
-            listBrutoHora.ItemsSource = GetListBrutoAnual();
+            listBrutoHora.ItemsSource = GetListBrutoHora();
 		}
 
-        public List<string> GetListBrutoAnual()
+        public List<string> GetListBrutoHora()
         {
             List<string> result = new List<string>();
 
