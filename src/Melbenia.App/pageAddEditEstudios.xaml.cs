@@ -120,10 +120,10 @@ namespace Melbenia.App
 
         public async void DeleteFromButton(object sender, EventArgs e)
         {
-            Formacion _item = (Formacion)(sender as Button).CommandParameter;
-            if (CrudService<Formacion, System.Collections.ObjectModel.ObservableCollection<Formacion>>.GetItemFromListByCodigo(_item, Data.Formaciones) != null)
+            Formacion item = (Formacion)(sender as Button).CommandParameter;
+            if (CrudService<Formacion, System.Collections.ObjectModel.ObservableCollection<Formacion>>.GetItemFromListByCodigo(item, Data.Formaciones) != null)
             {
-                Delete(_item);
+                Delete(item);
             }
             else
             {

@@ -84,10 +84,10 @@ namespace Melbenia.App
             _item.listaErrores = ValidateObject<Idioma>.Validate(_item);
             if (_item.listaErrores.Count == 0)
             {
-                Idioma c = CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(_item, Data.Idiomas);
-                if (c != null)
+                Idioma oldItem = CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(_item, Data.Idiomas);
+                if (oldItem != null)
                 {
-                    Data.Idiomas.Remove(c);
+                    Data.Idiomas.Remove(oldItem);
                 }
                 Data.Idiomas.Add(_item);
                 if (await CrudService<Idioma, ObservableCollection<Idioma>>.SaveList(_item, Data.Idiomas, Data.SaveIdiomas(app.sede, app.idCV)) < 0)
@@ -122,10 +122,10 @@ namespace Melbenia.App
 
         public async void DeleteFromButton(object sender, EventArgs e)
         {
-            Idioma c = (Idioma)(sender as Button).CommandParameter;
-            if (CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(c, Data.Idiomas) != null)
+            Idioma item = (Idioma)(sender as Button).CommandParameter;
+            if (CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(item, Data.Idiomas) != null)
             {
-                Delete(c);
+                Delete(item);
             }
             else if (await DisplayAlert(AppResources.msgCancelar.ToLower(), AppResources.msgSalirsinGuardar.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
             {
@@ -161,17 +161,17 @@ namespace Melbenia.App
 
         private ObservableCollection<string> AddUniqueIdiomasToPicker()
         {
-            ObservableCollection<string> c = new ObservableCollection<string>(Data.idiomasDisponibles);
-            foreach (Idioma k in Data.Idiomas)
+            ObservableCollection<string> listaIdiomas = new ObservableCollection<string>(Data.idiomasDisponibles);
+            foreach (Idioma item in Data.Idiomas)
             {
-                c.Remove(k.idioma);
+                listaIdiomas.Remove(item.idioma);
             }
             if (!string.IsNullOrEmpty(_item.idioma))
             {
-                c.Add(_item.idioma);
+                listaIdiomas.Add(_item.idioma);
             }
-            c = new ObservableCollection<string>(c.OrderBy(i => i));
-            return c;
+            listaIdiomas = new ObservableCollection<string>(listaIdiomas.OrderBy(i => i));
+            return listaIdiomas;
         }
     }
 }

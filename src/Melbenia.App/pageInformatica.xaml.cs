@@ -136,11 +136,11 @@ namespace Melbenia.App
         public async void Delete(Informatica item)
         {
 
-            var tag1 = item.GetType().GetProperty("aplicacion").GetValue(item, null);
-            var from = AppResources.msgConfirmDelete.ToLower();
-            var message = string.Format("{0} {1} {2}", AppResources.msgWarnDelete.ToLower(), Environment.NewLine, tag1.ToString().ToUpper());
+            var description = item.GetType().GetProperty("aplicacion").GetValue(item, null);
+            var title = AppResources.msgConfirmDelete.ToLower();
+            var message = string.Format("{0} {1} {2}", AppResources.msgWarnDelete.ToLower(), Environment.NewLine, description.ToString().ToUpper());
 
-            if (await DisplayAlert(from, message, AppResources.msgVale.ToLower(), AppResources.msgCancelar.ToLower()))
+            if (await DisplayAlert(title, message, AppResources.msgVale.ToLower(), AppResources.msgCancelar.ToLower()))
             {
                 _itemDeleted = item;
                 Data.Informatica.Remove(item);

@@ -56,7 +56,7 @@ namespace Melbenia.App.Pages
             if (await DisplayAlert(Resources_Configuracion.msgConfirmar.ToLower(), Resources_Configuracion.msgConfirmarCambios.ToLower(),
                                  AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
             {
-                var numCambios = false;
+                var hayCambios = false;
                 _item.listaErrores = new List<string>();
 
                 _item.newEmail = _item.newEmail.Trim();
@@ -66,7 +66,7 @@ namespace Melbenia.App.Pages
                 //Email
                 if (switchEmail.IsToggled && !_item.email.Equals(_item.newEmail))
                 {
-                    numCambios = true;
+                    hayCambios = true;
                     _item.newEmail.Trim();
                     ValidateObject<Configuracion>.IsValidEmail(_item.newEmail, _item.listaErrores);
                 }
@@ -76,7 +76,7 @@ namespace Melbenia.App.Pages
                 //Password
                 if (!string.IsNullOrEmpty(_item.newPassword) || !string.IsNullOrEmpty(_item.newPasswordConfirm))
                 {
-                    numCambios = true;
+                    hayCambios = true;
                     if (string.IsNullOrEmpty(_item.newPassword))
                         _item.listaErrores.Add(string.Format("{0}", "- la contraseña no puede estar vacía."));
 
@@ -93,7 +93,7 @@ namespace Melbenia.App.Pages
                         _item.listaErrores.Add(string.Format("{0}", "- la contraseña debe tener mas de 7 caracteres con mayúsculas, minúsculas y números."));
                 }
                 //si no ha habido ningún cambio, entonces no hay que hacer nada
-                if (_item.listaErrores.Count == 0 && !numCambios)
+                if (_item.listaErrores.Count == 0 && !hayCambios)
                 {
                     _item.listaErrores.Add(string.Format("{0}", Resources_Configuracion.msgErrorNadaParaCambiar.ToLower()));
 

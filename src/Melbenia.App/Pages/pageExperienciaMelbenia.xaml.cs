@@ -40,10 +40,10 @@ namespace Melbenia.App.Pages
             }
         }
 
-        private Model.Experiencia getItemFromList(string mi)
+        private Model.Experiencia getItemFromList(string codigo)
         {
             return (from itm in Experiencia
-                    where itm.codigo == Convert.ToInt32(mi)
+                    where itm.codigo == Convert.ToInt32(codigo)
                     select itm).FirstOrDefault();
         }
 

@@ -45,9 +45,9 @@ namespace Melbenia.App.Pages
                 IsBusy = true;
                 Services.Data.killerQuestionsDisponibles = null;
                 Services.Data.filtrosDisponibles = null;
-                var privacyTag = (sender as Button).CommandParameter.ToString();
+                var codOferta = (sender as Button).CommandParameter.ToString();
                 string delegacion = DelegacionesBaseDatos.GetBaseDatosByDelegacion(_item.delegacion);
-                int valueRequest = await Services.Data.LoadKillerQuestionsDisponibles(delegacion, privacyTag);
+                int valueRequest = await Services.Data.LoadKillerQuestionsDisponibles(delegacion, codOferta);
                 if (valueRequest >= 0)
                 {
                     await Navigation.PushAsync(new pageKillerQuestions(_item));

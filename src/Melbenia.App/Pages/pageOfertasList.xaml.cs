@@ -119,9 +119,9 @@ namespace Melbenia.App.Pages
 
         private async void showItemPage(object sender, EventArgs e)
         {
-            var detallesOfertaCommand = (Oferta)(sender as Button).CommandParameter;
+            var oferta = (Oferta)(sender as Button).CommandParameter;
 
-            await Navigation.PushAsync(new pageOferta(detallesOfertaCommand));
+            await Navigation.PushAsync(new pageOferta(oferta));
         }
 
         async void listViewItems_ItemSelected(object sender, SelectedItemChangedEventArgs e)
