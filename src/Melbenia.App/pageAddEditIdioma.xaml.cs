@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Melbenia.App.Model;
@@ -60,7 +59,7 @@ namespace Melbenia.App
             _itemEdited = null;
             _itemDeleted = null;
             _item.unSavedChanges = false;
-            pickerNiveles.ItemsSource = (IList)Data.NivelesIdiomas;
+            pickerNiveles.ItemsSource = Data.NivelesIdiomas;
             BindingContext = this;
             pickerIdiomas.ItemsSource = AddUniqueIdiomasToPicker();
             stackForm.BindingContext = _item;

@@ -929,7 +929,7 @@ namespace Melbenia.App.Pages
                     try
                     {
                         Services.Data.datosPersonales.brutoAnual = Convert.ToInt32(num + "000");
-                        Services.Data.datosPersonales.brutoHora = Convert.ToInt32(Services.Data.datosPersonales.brutoAnual / _horasMediaConvenio);
+                        Services.Data.datosPersonales.brutoHora = Services.Data.datosPersonales.brutoAnual / _horasMediaConvenio;
                     }
                     catch(Exception ex)
                     {
@@ -958,7 +958,7 @@ namespace Melbenia.App.Pages
                     try
                     {
                         Services.Data.datosPersonales.brutoHora = Convert.ToInt32(num);
-                        Services.Data.datosPersonales.brutoAnual = Convert.ToInt32(Services.Data.datosPersonales.brutoHora * _horasMediaConvenio / 1000) * 1000;
+                        Services.Data.datosPersonales.brutoAnual = Services.Data.datosPersonales.brutoHora * _horasMediaConvenio / 1000 * 1000;
                     }
                     catch (Exception ex)
                     {

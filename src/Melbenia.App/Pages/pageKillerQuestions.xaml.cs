@@ -122,7 +122,7 @@ namespace Melbenia.App.Pages
                 KQRespuesta respuesta = new KQRespuesta();
                 respuesta.codPregunta = killer.codigo;
                 respuesta.codOferta = killer.codOferta;
-                respuesta.codCv = Convert.ToInt32(ofertaCv.codCv);
+                respuesta.codCv = ofertaCv.codCv;
                 respuesta.respuesta = killer.respuestaUser;
                 killerQuestions.Add(respuesta);
             }
