@@ -39,8 +39,7 @@ namespace Melbenia.App
                                 Services.Data.datosPersonales = JsonConvert.DeserializeObject<DatoPersonal>(Application.Current.Properties["itemOriginal"].ToString());
                                 Services.Data.datosPersonales.unSavedChanges = false;
                                 Application.Current.Properties.Remove("itemOriginal");
-                                string objAscii = JsonConvert.SerializeObject(Services.Data.datosPersonales);
-                                Application.Current.Properties.Add("itemOriginal", objAscii);
+                                Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(Services.Data.datosPersonales));
                             }                            
 
                             Device.BeginInvokeOnMainThread(() =>

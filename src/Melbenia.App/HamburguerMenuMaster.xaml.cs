@@ -178,8 +178,6 @@ namespace Melbenia.App
         {
             try
             {
-                var mediaPicked = CrossMedia.Current;
-
                 var mediaOptions = new StoreCameraMediaOptions
                 {
                     Directory = "FotosCV",
@@ -189,7 +187,7 @@ namespace Melbenia.App
                     PhotoSize = PhotoSize.Small
                 };
 
-                return await mediaPicked.TakePhotoAsync(mediaOptions);
+                return await CrossMedia.Current.TakePhotoAsync(mediaOptions);
             }
             catch (Exception ex)
             {
@@ -277,8 +275,7 @@ namespace Melbenia.App
 
             public void PlanesAcogidaMenuItemAddRemove()
             {
-                var remove = Data.datosPersonales.showPlanesAcogida;
-                if (!remove)
+                if (!Data.datosPersonales.showPlanesAcogida)
                 {
                     var itemToRemove = MenuItems.FirstOrDefault(x => x.Id == 8);
                     MenuItems.Remove(itemToRemove);

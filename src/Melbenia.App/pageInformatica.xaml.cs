@@ -200,8 +200,7 @@ namespace Melbenia.App
 
                 if (action == true && Device.RuntimePlatform == Device.Android)
                 {
-                    var closeApp = DependencyService.Get<IAndroidMethods>();
-                    closeApp.CloseApp();
+                    DependencyService.Get<IAndroidMethods>().CloseApp();
                 }
 
             });

@@ -103,8 +103,7 @@ namespace Melbenia.App.Pages
 
                 if (_item.listaErrores.Count == 0)
                 {
-                    var m = new RestService();
-                    var statusCode = await m.UpdateConfiguracion(_item);
+                    var statusCode = await new RestService().UpdateConfiguracion(_item);
                     if (statusCode >= 0)
                     {
                         _moodleUser.emailAnt = app.email;

@@ -99,8 +99,7 @@ namespace Melbenia.App.Pages
 
                 PropertyCopier<DatoPersonal, DatoPersonal>
                     .Copy(Services.Data.datosPersonales, _itemOriginal);
-                string jason = JsonConvert.SerializeObject(_itemOriginal);
-                Application.Current.Properties.Add("itemOriginal", jason);
+                Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
             }
             catch (Exception ex)
             {
@@ -1056,8 +1055,7 @@ namespace Melbenia.App.Pages
 
                         PropertyCopier<DatoPersonal, DatoPersonal>
                             .Copy(Services.Data.datosPersonales, _itemOriginal);
-                        string jason = JsonConvert.SerializeObject(_itemOriginal);
-                        Application.Current.Properties.Add("itemOriginal", jason);
+                        Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
                     }
                     else
                     {
@@ -1121,8 +1119,7 @@ namespace Melbenia.App.Pages
 
                 PropertyCopier<DatoPersonal, DatoPersonal>
                     .Copy(Services.Data.datosPersonales, _itemOriginal);
-                string jason = JsonConvert.SerializeObject(_itemOriginal);
-                Application.Current.Properties.Add("itemOriginal", jason);
+                Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
             }
             else
             {

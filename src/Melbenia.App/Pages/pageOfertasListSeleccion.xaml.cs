@@ -159,8 +159,7 @@ namespace Melbenia.App.Pages
                 var answer = await DisplayAlert(AppResources.titleSalir.ToLower(), AppResources.msgSalirApp.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower());
                 if (answer && Device.RuntimePlatform == Device.Android)
                 {
-                    var closer = DependencyService.Get<IAndroidMethods>();
-                    closer.CloseApp();
+                    DependencyService.Get<IAndroidMethods>().CloseApp();
                 }
             });
             return true;

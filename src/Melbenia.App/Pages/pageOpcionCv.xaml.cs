@@ -68,7 +68,6 @@ namespace Melbenia.App.Pages
 
 		async void GoPageLogin()
 		{
-			var lastPage = Navigation.NavigationStack[Navigation.NavigationStack.Count - 1];
 			Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 1]);
             (Xamarin.Forms.Application.Current as App).isNewRegistry = "false";
             Services.Data.SetLoginMode(false);
