@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Melbenia.App.Model;
@@ -60,7 +59,7 @@ namespace Melbenia.App
             _itemEdited = null;
             _itemDeleted = null;
             _item.unSavedChanges = false;
-            pickerNiveles.ItemsSource = (IList)Data.NivelesIdiomas;
+            pickerNiveles.ItemsSource = Data.NivelesIdiomas;
             BindingContext = this;
             pickerIdiomas.ItemsSource = AddUniqueIdiomasToPicker();
             stackForm.BindingContext = _item;
@@ -84,10 +83,10 @@ namespace Melbenia.App
             _item.listaErrores = ValidateObject<Idioma>.Validate(_item);
             if (_item.listaErrores.Count == 0)
             {
-                Idioma c = CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(_item, Data.Idiomas);
-                if (c != null)
+                Idioma oldItem = CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(_item, Data.Idiomas);
+                if (oldItem != null)
                 {
-                    Data.Idiomas.Remove(c);
+                    Data.Idiomas.Remove(oldItem);
                 }
                 Data.Idiomas.Add(_item);
                 if (await CrudService<Idioma, ObservableCollection<Idioma>>.SaveList(_item, Data.Idiomas, Data.SaveIdiomas(app.sede, app.idCV)) < 0)
@@ -122,10 +121,10 @@ namespace Melbenia.App
 
         public async void DeleteFromButton(object sender, EventArgs e)
         {
-            Idioma c = (Idioma)(sender as Button).CommandParameter;
-            if (CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(c, Data.Idiomas) != null)
+            Idioma item = (Idioma)(sender as Button).CommandParameter;
+            if (CrudService<Idioma, ObservableCollection<Idioma>>.GetItemFromListByCodigo(item, Data.Idiomas) != null)
             {
-                Delete(c);
+                Delete(item);
             }
             else if (await DisplayAlert(AppResources.msgCancelar.ToLower(), AppResources.msgSalirsinGuardar.ToLower(), AppResources.msgSi.ToLower(), AppResources.msgNo.ToLower()))
             {
@@ -161,17 +160,17 @@ namespace Melbenia.App
 
         private ObservableCollection<string> AddUniqueIdiomasToPicker()
         {
-            ObservableCollection<string> c = new ObservableCollection<string>(Data.idiomasDisponibles);
-            foreach (Idioma k in Data.Idiomas)
+            ObservableCollection<string> listaIdiomas = new ObservableCollection<string>(Data.idiomasDisponibles);
+            foreach (Idioma item in Data.Idiomas)
             {
-                c.Remove(k.idioma);
+                listaIdiomas.Remove(item.idioma);
             }
             if (!string.IsNullOrEmpty(_item.idioma))
             {
-                c.Add(_item.idioma);
+                listaIdiomas.Add(_item.idioma);
             }
-            c = new ObservableCollection<string>(c.OrderBy(i => i));
-            return c;
+            listaIdiomas = new ObservableCollection<string>(listaIdiomas.OrderBy(i => i));
+            return listaIdiomas;
         }
     }
 }

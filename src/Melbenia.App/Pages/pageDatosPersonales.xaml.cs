@@ -99,8 +99,7 @@ namespace Melbenia.App.Pages
 
                 PropertyCopier<DatoPersonal, DatoPersonal>
                     .Copy(Services.Data.datosPersonales, _itemOriginal);
-                string jason = JsonConvert.SerializeObject(_itemOriginal);
-                Application.Current.Properties.Add("itemOriginal", jason);
+                Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
             }
             catch (Exception ex)
             {
@@ -929,7 +928,7 @@ namespace Melbenia.App.Pages
                     try
                     {
                         Services.Data.datosPersonales.brutoAnual = Convert.ToInt32(num + "000");
-                        Services.Data.datosPersonales.brutoHora = Convert.ToInt32(Services.Data.datosPersonales.brutoAnual / _horasMediaConvenio);
+                        Services.Data.datosPersonales.brutoHora = Services.Data.datosPersonales.brutoAnual / _horasMediaConvenio;
                     }
                     catch(Exception ex)
                     {
@@ -958,7 +957,7 @@ namespace Melbenia.App.Pages
                     try
                     {
                         Services.Data.datosPersonales.brutoHora = Convert.ToInt32(num);
-                        Services.Data.datosPersonales.brutoAnual = Convert.ToInt32(Services.Data.datosPersonales.brutoHora * _horasMediaConvenio / 1000) * 1000;
+                        Services.Data.datosPersonales.brutoAnual = Services.Data.datosPersonales.brutoHora * _horasMediaConvenio / 1000 * 1000;
                     }
                     catch (Exception ex)
                     {
@@ -1056,8 +1055,7 @@ namespace Melbenia.App.Pages
 
                         PropertyCopier<DatoPersonal, DatoPersonal>
                             .Copy(Services.Data.datosPersonales, _itemOriginal);
-                        string jason = JsonConvert.SerializeObject(_itemOriginal);
-                        Application.Current.Properties.Add("itemOriginal", jason);
+                        Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
                     }
                     else
                     {
@@ -1121,8 +1119,7 @@ namespace Melbenia.App.Pages
 
                 PropertyCopier<DatoPersonal, DatoPersonal>
                     .Copy(Services.Data.datosPersonales, _itemOriginal);
-                string jason = JsonConvert.SerializeObject(_itemOriginal);
-                Application.Current.Properties.Add("itemOriginal", jason);
+                Application.Current.Properties.Add("itemOriginal", JsonConvert.SerializeObject(_itemOriginal));
             }
             else
             {
