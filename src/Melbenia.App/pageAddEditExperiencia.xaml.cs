@@ -30,7 +30,7 @@ namespace Melbenia.App
         private Experiencia _itemEdited = new Experiencia();
         private Experiencia _itemDeleted = new Experiencia();
 
-        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pageExperienciaLaboral), false);
+        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pageAddEditExperiencia), false);
 
         List<string> isRequiredList = new List<string>() { "empresa", "puesto", "funciones", "fechaentrada", "fechasalida", "salario", "motivo" };        
 

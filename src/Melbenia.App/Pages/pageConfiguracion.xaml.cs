@@ -130,7 +130,6 @@ namespace Melbenia.App.Pages
                         int iCodigoMoodle = MoodleService.MoodleUpdateUser(_moodleUser);
                         if (iCodigoMoodle == -1)
                         {
-                            _moodleUser.emailAnt = _moodleUser.emailAnt;
                             iCodigoMoodle = MoodleService.MoodleUpdateUser(_moodleUser);
                         }
 

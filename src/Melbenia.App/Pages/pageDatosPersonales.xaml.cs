@@ -890,7 +890,6 @@ namespace Melbenia.App.Pages
                             {
                                 property.SetValue(Services.Data.datosPersonales, _entry.Text);
                                 _entry.PlaceholderColor = GetTextColor(property);
-                                _entry.Text = _entry.Text;
                             }
                         }
                         catch
@@ -1018,7 +1017,7 @@ namespace Melbenia.App.Pages
         private Color GetTextColor(PropertyInfo property)
         {
             var _value = property.GetValue(Services.Data.datosPersonales, null);
-            Color _color = (isRequiredList.IndexOf(property.Name) >= 0) ? Color.Black : Color.Black;
+            Color _color = Color.Black;
             if (!string.IsNullOrEmpty(_value?.ToString()))
             {
                 return Color.Default;

@@ -22,7 +22,7 @@ namespace Melbenia.App.Pages
             get { return (bool)GetValue(IsBusyProperty); }
             set { SetValue(IsBusyProperty, value); }
         }
-        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pageDatosPersonales), false);
+        BindableProperty IsBusyProperty = BindableProperty.Create("IsBusy", typeof(bool), typeof(pageRpgd), false);
 
         App app = Application.Current as App;
 
