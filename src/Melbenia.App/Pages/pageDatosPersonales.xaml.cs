@@ -1017,12 +1017,11 @@ namespace Melbenia.App.Pages
         private Color GetTextColor(PropertyInfo property)
         {
             var _value = property.GetValue(Services.Data.datosPersonales, null);
-            Color _color = Color.Black;
             if (!string.IsNullOrEmpty(_value?.ToString()))
             {
                 return Color.Default;
             }
-            return _color;
+            return Color.Black;
         }
 
         /// <summary>
